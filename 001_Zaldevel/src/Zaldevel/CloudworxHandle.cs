@@ -86,6 +86,24 @@ namespace Zaldevel
         private readonly List<Point3D> _HilighttPoints = new List<Point3D>();
         private double[] mHilightPoints;
 
+        public CloudworxHandle()
+        {
+            _HandleId = NextCloudworxHandleId++;
+            _documentID = _HandleId;
+            NWApplication = new NavisworksApplication();
+            ActiveViewport = new CwViewportCamera();
+            mHighLightOption.PointColor = System.Drawing.Color.Red;
+            mHighLightOption.ModelColor = System.Drawing.Color.Orange;
+            mHighLightOption.IsModelColor = true;
+            mHighLightOption.TransparentValue = 0.5;
+            mHighLightOption.IsZoomTo = true;
+            mHighLightOption.IsDrawLine = true;
+            StaticUtility.GlobalCWorxHnd = this;
+            System.Windows.Forms.Application.Idle += Application_Idle;
+            Autodesk.Navisworks.Api.Application.ActiveDocument.FileSaved += ActiveDocument_FileSaved;
+            Autodesk.Navisworks.Api.ComApi.ComApiBridge.State.OnCurrentSelectionChanged += state_OnCurrentSelectionChanged;
+        }
+
         /// <summary>
         /// Pick points to be hilight
         /// </summary>

@@ -8,9 +8,9 @@ using Autodesk.Navisworks.Api.Interop.ComApi;
 using SelviZa.CbcIO;
 using SelviZa.CloudWorx;
 using SelviZa.LinearAlgebra;
-using SelviZa.Launcher;
 using System.Windows.Threading;
 using Autodesk.Navisworks.Api.Plugins;
+using Color = System.Drawing.Color;
 
 namespace Zaldevel
 {

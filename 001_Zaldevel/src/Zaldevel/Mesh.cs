@@ -7,6 +7,8 @@ using Autodesk.Navisworks.Api.ComApi;
 
 using SelviZa.CloudWorx;
 using SelviZa.LinearAlgebra;
+using Point3D = SelviZa.LinearAlgebra.Point3D;
+using Vector3D = SelviZa.LinearAlgebra.Vector3D;
 
 using ApiInterop = Autodesk.Navisworks.Api.Interop.ComApi;
 

@@ -545,11 +545,11 @@ namespace Zaldevel
                 box.maxCorner.z -= _CurrentOffset.Z;
             }
         }
-        public unsafe void ApplyTransform(int numPoint, System.IntPtr ptrPoints, double[] fPoints)
+        public unsafe void ApplyTransform(int numPoint, int startId, System.IntPtr ptrPoints, float[] fPoints)
         {
-            // Reads 3 × numPoint doubles laid out as x, y, z. fPoints must hold at least 3 ×
-            // numPoint entries.
-            double* Points = (double*)ptrPoints.ToPointer();
+            // Reads 3 × numPoint doubles laid out as x, y, z, from point startId on. fPoints must
+            // hold at least 3 × numPoint entries.
+            double* Points = (double*)ptrPoints.ToPointer() + 3 * startId;
 
             for (int i = 0; i < numPoint; i++)
             {
