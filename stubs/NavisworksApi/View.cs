@@ -248,6 +248,15 @@ namespace Autodesk.Navisworks.Api.Controls
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            Render(e.Graphics);
+        }
+
+        /// <summary>
+        /// Paints the view into g.
+        /// </summary>
+        public void Render(System.Drawing.Graphics gdi)
+        {
+            gdi.Clear(BackColor);
             Document doc = Application.MainDocument;
             Viewpoint vp = doc.CurrentViewpoint.Value;
             HashSet<ModelItem> selected = new HashSet<ModelItem>(doc.CurrentSelection.SelectedItems);
@@ -272,8 +281,8 @@ namespace Autodesk.Navisworks.Api.Controls
             }
             foreach (var f in faces.OrderByDescending(f => f.Item1))
             {
-                e.Graphics.FillPolygon(new System.Drawing.SolidBrush(f.Item3), f.Item2);
-                e.Graphics.DrawPolygon(System.Drawing.Pens.Black, f.Item2);
+                gdi.FillPolygon(new System.Drawing.SolidBrush(f.Item3), f.Item2);
+                gdi.DrawPolygon(System.Drawing.Pens.Black, f.Item2);
             }
             LastTriangles = faces.Count;
 
@@ -282,9 +291,9 @@ namespace Autodesk.Navisworks.Api.Controls
             if (points != null)
                 foreach (var p in points)
                     if (vp.Project(p.Key, Width, Height, out double x, out double y, out double d))
-                        e.Graphics.FillRectangle(new System.Drawing.SolidBrush(p.Value), (float)x - 1, (float)y - 1, 2, 2);
+                        gdi.FillRectangle(new System.Drawing.SolidBrush(p.Value), (float)x - 1, (float)y - 1, 2, 2);
 
-            Graphics g = new Graphics(View, e.Graphics);
+            Graphics g = new Graphics(View, gdi);
             foreach (RenderPlugin plugin in Application.Plugins.LoadedRenderPlugins())
                 plugin.OverlayRender(View, g);
             doc.Tool.CustomTool?.OverlayRender(View, g);
