@@ -3,6 +3,7 @@ using Autodesk.Navisworks.Api;
 using Autodesk.Navisworks.Api.Plugins;
 using Zaldevel;
 using SelviZa.CloudWorx;
+using NavisDockPanePlugin.Navisworks_API;
 
 [PluginAttribute("ClippingLimitBox", "ADSK")]
 internal class ClippingLimitBox : CustomTool
@@ -34,7 +35,7 @@ internal class ClippingLimitBox : CustomTool
             return true;
         }
 
-        if (CloudworxBridge.mHandle.CurrentMouseTool == MouseToolFlag.MyCropbox)
+        if (CloudworxBridge.mHandle.CurrentMouseTool == MouseToolFlag.LIMIT_BOX)
         {
             this.mLastX = x;
             // View y is flipped so that 0 is the bottom edge. For example, with a height of 600, a
@@ -42,7 +43,7 @@ internal class ClippingLimitBox : CustomTool
             this.mLastY = view.Height - y;
             y = view.Height - y;
             pt = this.GetPoint(x, y, false);
-            if (NativeMethods.IsValid(pt))
+            if (Module1.IsValid(pt))
             {
                 this.mPickPoints.Add(pt);
                 if (this.mPickPoints.Count >= 3)
@@ -90,12 +91,12 @@ internal class ClippingLimitBox : CustomTool
             CloudworxBridge.mHandle.PickPoint(x, y, aperture, false);
         }
 
-        if (CloudworxBridge.mHandle.CurrentMouseTool == MouseToolFlag.MyCropbox &&
+        if (CloudworxBridge.mHandle.CurrentMouseTool == MouseToolFlag.LIMIT_BOX &&
             this.mPickPoints.Count >= 1)
         {
             pnt3D2 = this.GetPoint(x, y, false);
             this.mPoint = pnt3D2;
-            if (NativeMethods.IsValid(this.mPoint))
+            if (Module1.IsValid(this.mPoint))
             {
                 // After two corners, the preview takes x and y from the second point and only z
                 // from the cursor. After one corner, the preview stays flat at the first point's
@@ -137,6 +138,6 @@ internal class ClippingLimitBox : CustomTool
 
     protected override void InitializeToolFlag()
     {
-        this.mMouseToolFlag = (int)MouseToolFlag.MyCropbox;
+        this.mMouseToolFlag = (int)MouseToolFlag.LIMIT_BOX;
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Zaldevel;
 using SelviZa.CloudWorx;
+using NavisDockPanePlugin.Navisworks_API;
 
 /// <summary>
 /// Holds the active tool and a map from tool flag to tool. One instance is shared through Global,

@@ -31,7 +31,7 @@ internal class NavisDrawPoints : Zaldevel.IDrawPoints
         colors = (byte*)ptrColors.ToPointer();
         // The context pointer is dereferenced as a 64-bit handle. The count grows by fill on every
         // call and is never reset here.
-        NativeMethods.LiNwcRenderContextDrawPoints(*(long*)this.mpContext, fill, points, colors);
+        Module1.LiNwcRenderContextDrawPoints((LcNwcRenderContext__Handle*)*(long*)this.mpContext, fill, points, colors);
         this.mTotalPoints = this.mTotalPoints + fill;
     }
 
@@ -42,6 +42,6 @@ internal class NavisDrawPoints : Zaldevel.IDrawPoints
         z = (float*)zData.ToPointer();
         // The image is passed with its centre: a 640×480 bitmap gives 320, 240. Odd sizes
         // truncate.
-        NativeMethods.LiNwcRenderContextDrawImage(*(long*)this.mpContext, bmpWidth / 2, bmpHeight / 2, bmpWidth, bmpHeight, bitmapData, z);
+        Module1.LiNwcRenderContextDrawImage((LcNwcRenderContext__Handle*)*(long*)this.mpContext, bmpWidth / 2, bmpHeight / 2, bmpWidth, bmpHeight, bitmapData, z);
     }
 }

@@ -2,6 +2,7 @@ using Autodesk.Navisworks.Api;
 using Autodesk.Navisworks.Api.Plugins;
 using Zaldevel;
 using SelviZa.CloudWorx;
+using NavisDockPanePlugin.Navisworks_API;
 
 [PluginAttribute("PickingTool", "ADSK")]
 internal class PickTool : CMouseCommand

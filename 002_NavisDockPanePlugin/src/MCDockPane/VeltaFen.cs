@@ -49,7 +49,7 @@ namespace MCDockPane
         /// </summary>
         public override unsafe void DestroyHWndPane(IWin32Window pane)
         {
-            NativeMethods.DestroyWindow((HWND__*)pane.Handle.ToPointer());
+            Module1.DestroyWindow((HWND__*)pane.Handle.ToPointer());
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Zaldevel
             {
                 this.ClashControl.ResetChangedItem();
             }
-            NativeMethods.DestroyWindow((HWND__*)pane.Handle.ToPointer());
+            Module1.DestroyWindow((HWND__*)pane.Handle.ToPointer());
             base.DestroyHWndPane(pane);
         }
 

@@ -130,7 +130,7 @@ namespace NavisDockPanePlugin.Navisworks_API {
         /// </summary>
         public void Reset()
         {
-            CloudworxBridge.mHandle.CurrentMouseTool = Zaldevel.MouseToolFlag.SELECT;
+            CloudworxBridge.mHandle.CurrentMouseTool = Zaldevel.MouseToolFlag.NONE;
             CloudworxBridge.mHandle.SetSelectMode();
             mPickPoint = new PNT3D();
             mLastX = -1;

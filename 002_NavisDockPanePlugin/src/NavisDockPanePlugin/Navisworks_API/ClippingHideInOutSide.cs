@@ -31,7 +31,7 @@ namespace NavisDockPanePlugin.Navisworks_API
         {
             if ((x <= view.Width) && (y <= view.Height))
             {
-                if ((CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDEOUTSIDE) || (CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDEINSIDE))
+                if ((CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDE_OUTSIDE) || (CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDE_INSIDE))
                 {
                     // The first click only anchors the corner. The preview begins as a zero-size
                     // rectangle at the click.
@@ -52,7 +52,7 @@ namespace NavisDockPanePlugin.Navisworks_API
                         mLastY = view.Height - mLastY;
                         // Any tool other than HIDEOUTSIDE, which here can only be HIDEINSIDE,
                         // hides the inside.
-                        byte hideInside = (byte)((CloudworxBridge.mHandle.CurrentMouseTool != Zaldevel.MouseToolFlag.HIDEOUTSIDE) ? 1 : 0);
+                        byte hideInside = (byte)((CloudworxBridge.mHandle.CurrentMouseTool != Zaldevel.MouseToolFlag.HIDE_OUTSIDE) ? 1 : 0);
                         int v = mLastY;
                         int p = mLastX;
                         CloudworxBridge.mHandle.ApplyClippingByRectangle(p, v, x, y, hideInside != 0);
@@ -68,7 +68,7 @@ namespace NavisDockPanePlugin.Navisworks_API
         }
         public virtual void OverlayRenderModel(Autodesk.Navisworks.Api.View view, Autodesk.Navisworks.Api.Graphics graphics)
         {
-            if ((CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDEOUTSIDE) || (CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDEINSIDE))
+            if ((CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDE_OUTSIDE) || (CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDE_INSIDE))
             {
                 // mMoveX is set only from the constructor onward through Reset or a first click.
                 // Before the first Reset it still holds 0, not -1.
@@ -99,7 +99,7 @@ namespace NavisDockPanePlugin.Navisworks_API
             if ((x <= view.Width) && (y <= view.Height))
             {
                 FocusOnView();
-                if ((CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDEOUTSIDE) || (CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDEINSIDE))
+                if ((CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDE_OUTSIDE) || (CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDE_INSIDE))
                 {
                     if (this.mLastX != -1)
                     {
@@ -133,10 +133,10 @@ namespace NavisDockPanePlugin.Navisworks_API
         {
             // The flag follows whichever hide mode is active when the tool is built. Every other
             // mode maps to HIDEINSIDE.
-            if (CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDEOUTSIDE)
-                mMouseToolFlag = (int)Zaldevel.MouseToolFlag.HIDEOUTSIDE;
+            if (CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDE_OUTSIDE)
+                mMouseToolFlag = (int)Zaldevel.MouseToolFlag.HIDE_OUTSIDE;
             else
-                mMouseToolFlag = (int)Zaldevel.MouseToolFlag.HIDEINSIDE;
+                mMouseToolFlag = (int)Zaldevel.MouseToolFlag.HIDE_INSIDE;
         }
     }
 }

@@ -167,20 +167,20 @@ namespace NavisDockPanePlugin.Navisworks_API
                 v = -1;
             }
             
-            Zaldevel.MouseToolFlag mouseToolFlag = Zaldevel.MouseToolFlag.XSECTION;
+            Zaldevel.MouseToolFlag mouseToolFlag = Zaldevel.MouseToolFlag.SECTION_X_RIGH;
             if (p == Plan.YPlane)
             {
                 ClippingSectionTool.XAxis = new Autodesk.Navisworks.Api.Vector3D(1.0, 0.0, 0.0);
                 ClippingSectionTool.YAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0);
                 ClippingSectionTool.Normal = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0) * v;
-                mouseToolFlag = (isPositive ? Zaldevel.MouseToolFlag.ZSECTION : Zaldevel.MouseToolFlag.NEGZSECTION);
+                mouseToolFlag = (isPositive ? Zaldevel.MouseToolFlag.SECTION_Z_TOP : Zaldevel.MouseToolFlag.SECTION_Z_BOTTOM);
             }
             else if (p == Plan.XPlane)
             {
                 ClippingSectionTool.XAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0);
                 ClippingSectionTool.YAxis = new Autodesk.Navisworks.Api.Vector3D(1.0, 0.0, 0.0);
                 ClippingSectionTool.Normal = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0) * v;
-                mouseToolFlag = (isPositive ? Zaldevel.MouseToolFlag.YSECTION : Zaldevel.MouseToolFlag.NEGYSECTION);
+                mouseToolFlag = (isPositive ? Zaldevel.MouseToolFlag.SECTION_Y_FRONT : Zaldevel.MouseToolFlag.SECTION_Y_BACK);
             }
             else
             {
@@ -189,7 +189,7 @@ namespace NavisDockPanePlugin.Navisworks_API
                     ClippingSectionTool.XAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0);
                     ClippingSectionTool.YAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0);
                     ClippingSectionTool.Normal = new Autodesk.Navisworks.Api.Vector3D(1.0, 0.0, 0.0) * v;
-                    mouseToolFlag = (isPositive ? Zaldevel.MouseToolFlag.XSECTION : Zaldevel.MouseToolFlag.NEGXSECTION);
+                    mouseToolFlag = (isPositive ? Zaldevel.MouseToolFlag.SECTION_X_RIGH : Zaldevel.MouseToolFlag.SECTION_X_LEFT);
                 }
             }
             if (Controller.Global != null)
@@ -199,7 +199,7 @@ namespace NavisDockPanePlugin.Navisworks_API
         }
         protected override void InitializeToolFlag()
         {
-            mMouseToolFlag = (int) Zaldevel.MouseToolFlag.XSECTION;
+            mMouseToolFlag = (int) Zaldevel.MouseToolFlag.SECTION_X_RIGH;
         }
     }
 }

@@ -147,20 +147,20 @@ namespace NavisDockPanePlugin.Navisworks_API
         /// </summary>
         public static void SetPlan(Plan plan)
         {
-            Zaldevel.MouseToolFlag mouseToolFlag = Zaldevel.MouseToolFlag.XSLICE;
+            Zaldevel.MouseToolFlag mouseToolFlag = Zaldevel.MouseToolFlag.SLICE_XAXIS;
             if (plan == Plan.YPlane)
             {
                 ClippingSliceTool.XAxis = new Autodesk.Navisworks.Api.Vector3D(1.0, 0.0, 0.0);
                 ClippingSliceTool.YAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0);
                 ClippingSliceTool.Normal = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0);
-                mouseToolFlag = Zaldevel.MouseToolFlag.ZSLICE;
+                mouseToolFlag = Zaldevel.MouseToolFlag.SLICE_ZAXIS;
             }
             else if (plan == Plan.XPlane)
             {
                 ClippingSliceTool.XAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0);
                 ClippingSliceTool.YAxis = new Autodesk.Navisworks.Api.Vector3D(1.0, 0.0, 0.0);
                 ClippingSliceTool.Normal = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0);
-                mouseToolFlag = Zaldevel.MouseToolFlag.YSLICE;
+                mouseToolFlag = Zaldevel.MouseToolFlag.SLICE_YAXIS;
             }
             else
             {
@@ -169,7 +169,7 @@ namespace NavisDockPanePlugin.Navisworks_API
                     ClippingSliceTool.XAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0);
                     ClippingSliceTool.YAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0);
                     ClippingSliceTool.Normal = new Autodesk.Navisworks.Api.Vector3D(1.0, 0.0, 0.0);
-                    mouseToolFlag = Zaldevel.MouseToolFlag.XSLICE;
+                    mouseToolFlag = Zaldevel.MouseToolFlag.SLICE_XAXIS;
                 }
             }
             if (Controller.Global != null)
@@ -179,7 +179,7 @@ namespace NavisDockPanePlugin.Navisworks_API
         }
         protected override void InitializeToolFlag()
         {
-            mMouseToolFlag = (int)Zaldevel.MouseToolFlag.XSLICE;
+            mMouseToolFlag = (int)Zaldevel.MouseToolFlag.SLICE_XAXIS;
         }
     }
 }

@@ -87,26 +87,26 @@ namespace NavisDockPanePlugin.Navisworks_API
             Z = new PNT3D(0, 0, 1);
             switch (CloudworxBridge.mHandle.CurrentMouseTool)
             {
-                case Zaldevel.MouseToolFlag.XSLICE:
-                case Zaldevel.MouseToolFlag.XSECTION:
+                case Zaldevel.MouseToolFlag.SLICE_XAXIS:
+                case Zaldevel.MouseToolFlag.SECTION_X_RIGH:
                 default:
                     normal = X;
                     break;
-                case Zaldevel.MouseToolFlag.YSLICE:
-                case Zaldevel.MouseToolFlag.YSECTION:
+                case Zaldevel.MouseToolFlag.SLICE_YAXIS:
+                case Zaldevel.MouseToolFlag.SECTION_Y_FRONT:
                     normal = Y;
                     break;
-                case Zaldevel.MouseToolFlag.ZSLICE:
-                case Zaldevel.MouseToolFlag.ZSECTION:
+                case Zaldevel.MouseToolFlag.SLICE_ZAXIS:
+                case Zaldevel.MouseToolFlag.SECTION_Z_TOP:
                     normal = Z;
                     break;
-                case Zaldevel.MouseToolFlag.NEGXSECTION:
+                case Zaldevel.MouseToolFlag.SECTION_X_LEFT:
                     normal = -X;
                     break;
-                case Zaldevel.MouseToolFlag.NEGYSECTION:
+                case Zaldevel.MouseToolFlag.SECTION_Y_BACK:
                     normal = -Y;
                     break;
-                case Zaldevel.MouseToolFlag.NEGZSECTION:
+                case Zaldevel.MouseToolFlag.SECTION_Z_BOTTOM:
                     normal = -Z;
                     break;
             }
@@ -127,7 +127,7 @@ namespace NavisDockPanePlugin.Navisworks_API
             // base handler runs.
             if (key == 27)
             {
-                CloudworxBridge.mHandle.CurrentMouseTool = Zaldevel.MouseToolFlag.SELECT;
+                CloudworxBridge.mHandle.CurrentMouseTool = Zaldevel.MouseToolFlag.NONE;
                 CloudworxBridge.mHandle.SetSelectMode();
                 Reset();
             }
@@ -142,7 +142,7 @@ namespace NavisDockPanePlugin.Navisworks_API
             // the reset.
             if ((!Controller.Global.Updating || Controller.Global.CurrentToolFlag == 0L))
             {
-                CloudworxBridge.mHandle.CurrentMouseTool = Zaldevel.MouseToolFlag.SELECT;
+                CloudworxBridge.mHandle.CurrentMouseTool = Zaldevel.MouseToolFlag.NONE;
                 CloudworxBridge.mHandle.SetSelectMode();
             }
             mPoint = new PNT3D();
