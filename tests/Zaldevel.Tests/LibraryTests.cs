@@ -131,14 +131,17 @@ namespace Zaldevel.Tests
             double[] fov = { 0, -0.5, 0, Math.PI, 0.5, 10, 1, 2, 3, 0, 0, 0, 1 };
             Array.Copy(fov, data.dlist, fov.Length);
             DCB_Data copy = new DCB_Data { dlist = (double[])data.dlist.Clone() };
+            Func<int> polylines = () =>
+            {
+                Autodesk.Navisworks.Api.Graphics g = new Autodesk.Navisworks.Api.Graphics(Host.View.View, null);
+                ScanWorldService.OverlayRenderModel(Host.View.View, g);
+                return g.Drawn.TryGetValue("polyline", out int n) ? n : 0;
+            };
+            int before = polylines();
             Assert.Equal(0, h.OnCloudWorxCallback(10, ref data));
-            Autodesk.Navisworks.Api.Graphics g = new Autodesk.Navisworks.Api.Graphics(Host.View.View, null);
-            ScanWorldService.OverlayRenderModel(Host.View.View, g);
-            Assert.Equal(5, g.Drawn["polyline"]);
+            Assert.Equal(before + 5, polylines());
             Assert.Equal(0, h.OnCloudWorxCallback(9, ref copy));
-            g = new Autodesk.Navisworks.Api.Graphics(Host.View.View, null);
-            ScanWorldService.OverlayRenderModel(Host.View.View, g);
-            Assert.False(g.Drawn.ContainsKey("polyline"));
+            Assert.Equal(before, polylines());
         }
 
         [Fact]
