@@ -28,8 +28,10 @@ internal static partial class Module1
     internal static bool startupFlag;
     internal static bool cexitPending;
     internal static int domainCount;
-    internal static unsafe delegate*<void>* onexitBegin;
-    internal static unsafe delegate*<void>* onexitEnd;
+    // The exit list (encoded pointers to its first and past its last entry), kept as void* since
+    // Mono cannot compile code that touches fields typed as pointers to function pointers.
+    internal static unsafe void* onexitBegin;
+    internal static unsafe void* onexitEnd;
     internal static ulong exitListSize;
 
     /// <summary>
@@ -88,7 +90,6 @@ internal static partial class Module1
     internal static unsafe void InitializeModule(LanguageSupport* a)
     {
         _initatexit_m();
-        _initatexit_app_domain();
         FailDefaultAppDomainLoad(a);
         RegisterAtExitCallback();
         exitRegistered = 1;
@@ -123,17 +124,17 @@ internal static partial class Module1
         if (!TryEnterMonitor()) return -1;
         try
         {
-            delegate*<void>* begin = (delegate*<void>*)DecodePointer(onexitBegin);
-            delegate*<void>* end = (delegate*<void>*)DecodePointer(onexitEnd);
+            void** begin = (void**)DecodePointer(onexitBegin);
+            void** end = (void**)DecodePointer(onexitEnd);
             ulong count = (ulong)(end - begin);
             if (count == exitListSize)
             {
                 exitListSize *= 2;
-                begin = (delegate*<void>*)Marshal.ReAllocHGlobal((IntPtr)begin, (IntPtr)(long)(exitListSize * (ulong)sizeof(void*))).ToPointer();
+                begin = (void**)Marshal.ReAllocHGlobal((IntPtr)begin, (IntPtr)(long)(exitListSize * (ulong)sizeof(void*))).ToPointer();
             }
-            begin[count] = (delegate*<void>)EncodePointer(func);
-            onexitBegin = (delegate*<void>*)EncodePointer(begin);
-            onexitEnd = (delegate*<void>*)EncodePointer(begin + count + 1);
+            begin[count] = EncodePointer((void*)func);
+            onexitBegin = EncodePointer(begin);
+            onexitEnd = EncodePointer(begin + count + 1);
             return 0;
         }
         finally
@@ -143,22 +144,23 @@ internal static partial class Module1
     }
 
     /// <summary>
-    /// Runs an exit list from its last entry to its first, then frees it.
+    /// Runs the process exit list from its last entry to its first, then frees it.
     /// </summary>
-    static unsafe void RunExitList(ref delegate*<void>* encodedBegin, ref delegate*<void>* encodedEnd)
+    internal static unsafe void _exit_callback()
     {
-        if (encodedBegin == null) return;
-        delegate*<void>* begin = (delegate*<void>*)DecodePointer(encodedBegin);
-        delegate*<void>* end = (delegate*<void>*)DecodePointer(encodedEnd);
-        encodedBegin = encodedEnd = null;
+        if (onexitBegin == null) return;
+        void** begin = (void**)DecodePointer(onexitBegin);
+        void** end = (void**)DecodePointer(onexitEnd);
+        onexitBegin = onexitEnd = null;
         while (--end >= begin)
             ((delegate*<void>)DecodePointer(*end))();
         Marshal.FreeHGlobal((IntPtr)begin);
     }
 
-    internal static unsafe void _exit_callback() => RunExitList(ref onexitBegin, ref onexitEnd);
-
-    internal static unsafe void _app_exit_callback() => RunExitList(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
+    /// <summary>
+    /// Nothing is registered for the application domain alone: its list is never set up.
+    /// </summary>
+    internal static void _app_exit_callback() { }
 
     internal static unsafe object GetLockObject()
     {
