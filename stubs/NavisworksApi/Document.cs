@@ -51,6 +51,10 @@ namespace Autodesk.Navisworks.Api
         public bool IsHidden { get; internal set; }
         public Color OverrideColor { get; internal set; }
         public double OverrideTransparency { get; internal set; }
+        /// <summary>
+        /// Box of geometry that is not made of triangles (external geometry), if any.
+        /// </summary>
+        public BoundingBox3D ExternalBox { get; set; }
 
         public ModelItemEnumerableCollection Children => new ModelItemEnumerableCollection(children);
         public ModelItemEnumerableCollection AncestorsAndSelf
@@ -85,6 +89,8 @@ namespace Autodesk.Navisworks.Api
         public BoundingBox3D BoundingBox()
         {
             BoundingBox3D box = BoundingBox3D.Empty;
+            foreach (ModelItem item in DescendantsAndSelf)
+                if (item.ExternalBox != null) box = box.Extend(item.ExternalBox);
             foreach (ModelItem item in DescendantsAndSelf)
                 foreach (double[] t in item.Triangles)
                     for (int i = 0; i < 9; i += 3)

@@ -245,6 +245,23 @@ int nwc_host_render(Scene *scene, int width, int height, float **xyz, unsigned c
     return c.count;
 }
 
+/* The box of the scene's external geometries, placed by their translation; 0 when there is none. */
+int nwc_host_bounds(Scene *scene, double *min, double *max)
+{
+    int any = 0;
+    for (int n = 0; n < scene->numNodes; n++)
+        for (int g = 0; g < scene->nodes[n]->numGeometries; g++) {
+            ExternalGeometry *geom = scene->nodes[n]->geometries[g];
+            for (int k = 0; k < 3; k++) {
+                double lo = geom->min[k] + geom->translation[k], hi = geom->max[k] + geom->translation[k];
+                if (!any || lo < min[k]) min[k] = lo;
+                if (!any || hi > max[k]) max[k] = hi;
+            }
+            any = 1;
+        }
+    return any;
+}
+
 /* Runs the pick callbacks; 1 and the point when one of them gave a point. */
 int nwc_host_pick(Scene *scene, double *point)
 {
