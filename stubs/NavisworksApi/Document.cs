@@ -210,14 +210,31 @@ namespace Autodesk.Navisworks.Api
 
     public class DocumentTool
     {
-        public Tool Value { get; set; } = Tool.Select;
+        private Tool mValue = Tool.Select;
+
+        /// <summary>
+        /// Any other tool ends the custom tool plug-in.
+        /// </summary>
+        public Tool Value
+        {
+            get => mValue;
+            set
+            {
+                mValue = value;
+                if (value != Tool.CustomToolPlugin)
+                {
+                    CustomTool = null;
+                    CustomToolPluginId = "";
+                }
+            }
+        }
         public string CustomToolPluginId { get; private set; } = "";
         public ToolPlugin CustomTool { get; private set; }
         public void SetCustomToolPlugin(ToolPlugin plugin)
         {
+            Value = Tool.CustomToolPlugin;
             CustomTool = plugin;
             CustomToolPluginId = plugin == null ? "" : plugin.Id;
-            Value = Tool.CustomToolPlugin;
         }
     }
 

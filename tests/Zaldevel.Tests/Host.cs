@@ -34,7 +34,10 @@ namespace Zaldevel.Tests
                     Autodesk.Navisworks.Api.Application.Gui.MainWindow = sForm;
                     // A point-cloud project merged into the document becomes a model of its own.
                     Document.ExternalLoader = (doc, file) => Document.NewModel(file);
-                    sHandle = new CloudworxHandle();
+                    // the plug-in registered with the host, and its bridge's handle
+                    Autodesk.Navisworks.Api.Application.Plugins.AddAssembly(typeof(CloudWorxRibbon).Assembly);
+                    unsafe { Module1.CreateCloudWorxBridge(null); }
+                    sHandle = NavisDockPanePlugin.Navisworks_API.CloudworxBridge.mHandle;
                 }
                 return sHandle;
             }
@@ -82,6 +85,33 @@ namespace Zaldevel.Tests
             }
             public void DrawBitmap(int bmpWidth, int bmpHeight, IntPtr bmpData, IntPtr zData) { }
         }
+
+        /// <summary>
+        /// What the native side prints on standard output while action runs.
+        /// </summary>
+        public static string NativeOutput(Action action)
+        {
+            string file = Path.GetTempFileName();
+            int saved = dup(1);
+            int fd = open(file, 1);
+            fflush(IntPtr.Zero);
+            dup2(fd, 1);
+            try { action(); }
+            finally
+            {
+                fflush(IntPtr.Zero);
+                dup2(saved, 1);
+                close(fd);
+                close(saved);
+            }
+            return File.ReadAllText(file);
+        }
+
+        [DllImport("libc")] static extern int dup(int fd);
+        [DllImport("libc")] static extern int dup2(int fd, int fd2);
+        [DllImport("libc")] static extern int close(int fd);
+        [DllImport("libc")] static extern int open(string path, int flags);
+        [DllImport("libc")] static extern int fflush(IntPtr stream);
 
         public static List<float[]> Drawn()
         {

@@ -1203,8 +1203,8 @@ namespace Zaldevel
 
         public void DefineLimitBox()
         {
-            NWApplication.CurrentMouseTool = MouseToolFlag.LIMIT_BOX;
             NWApplication.SetCustomTool("ClippingLimitBox.ADSK");
+            NWApplication.CurrentMouseTool = MouseToolFlag.LIMIT_BOX;
         }
 
         public void ShowPreferencesForm()
@@ -1438,14 +1438,14 @@ namespace Zaldevel
 
         public void SliceClipping(MouseToolFlag tool)
         {
-            NWApplication.CurrentMouseTool = tool;
             NWApplication.SetCustomTool("ClippingSlice.ADSK");
+            NWApplication.CurrentMouseTool = tool;
         }
 
         public void SectionClipping(MouseToolFlag tool)
         {
-            NWApplication.CurrentMouseTool = tool;
             NWApplication.SetCustomTool("ClippingSection.ADSK");
+            NWApplication.CurrentMouseTool = tool;
         }
 
         public PNT3D UnProjectPoint(int x, int y)

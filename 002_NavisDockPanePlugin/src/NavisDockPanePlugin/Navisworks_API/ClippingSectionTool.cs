@@ -59,8 +59,7 @@ namespace NavisDockPanePlugin.Navisworks_API
         public virtual void OverlayRenderModel(Autodesk.Navisworks.Api.View view, Autodesk.Navisworks.Api.Graphics graphics)
         {
             string pattern = "SECTION";
-            // Only the positive section tools draw a preview here. The NEG section names do not
-            // start with "SECTION".
+            // Every section tool draws a preview here: all their names start with "SECTION".
             if ((CloudworxBridge.mHandle.CurrentMouseTool.ToString().StartsWith(pattern)))
             {
                 // 0.25 extrudes the preview along the normal by a quarter of the first edge

@@ -1,0 +1,181 @@
+using System.Linq;
+using Autodesk.Navisworks.Api;
+using Autodesk.Navisworks.Api.Plugins;
+using SelviZa.CloudWorx;
+using Xunit;
+
+namespace Zaldevel.Tests
+{
+    /// <summary>
+    /// The plug-in's tools and ribbon, driven as the host drives them, on the demo scan seen from
+    /// the top view (24 px a metre, (5, 5) at the centre pixel (320, 240), y down).
+    /// </summary>
+    public class PluginTests
+    {
+        static int Run(string command) =>
+            ((CommandHandlerPlugin)Autodesk.Navisworks.Api.Application.Plugins.FindPlugin("CloudWorxRibbon.ADSK").LoadPlugin()).ExecuteCommand(command);
+
+        static void Click(double x, double y) => Host.View.SendMouseDown((int)(320 + 24 * (x - 5)), (int)(240 - 24 * (y - 5)));
+
+        static CloudworxHandle Start()
+        {
+            CloudworxHandle h = Host.ImportDemo();
+            Host.TopView();
+            return h;
+        }
+
+        [Fact]
+        public void SliceToolKeepsTheSlabBetweenTwoClicks()
+        {
+            CloudworxHandle h = Start();
+            Run("SliceX");
+            Assert.Equal("ClippingSlice.ADSK", Autodesk.Navisworks.Api.Application.ActiveDocument.Tool.CustomToolPluginId);
+            Click(3, 5);
+            Assert.Equal(672, Host.Drawn().Count);
+            Click(4, 5);
+            Assert.Equal(3 * 21, Host.Drawn().Count);
+            Assert.Equal(MouseToolFlag.NONE, h.CurrentMouseTool);
+            h.ResetClipping();
+        }
+
+        [Fact]
+        public void SectionToolHidesTheSideTheNormalPointsTo()
+        {
+            CloudworxHandle h = Start();
+            Run("SectionZTop");
+            Click(5.5, 5);
+            Assert.Equal(441 + 21 + 12, Host.Drawn().Count);
+            h.ResetClipping();
+            Run("SectionXLeft");
+            Click(5.5, 5);
+            // x below 5.5 is hidden: the floor columns from 5.5 on and the wall stay
+            Assert.Equal(10 * 21 + 147, Host.Drawn().Count);
+            h.ResetClipping();
+        }
+
+        [Fact]
+        public void FenceToolHidesInsideOrOutsideAfterTwoClicks()
+        {
+            CloudworxHandle h = Start();
+            Run("HideInside");
+            Click(3.8, 6.2);
+            Assert.Equal(672, Host.Drawn().Count);
+            Click(6.2, 3.8);
+            Assert.Equal(672 - 25 - 84, Host.Drawn().Count);
+            h.ResetClipping();
+            Run("HideOutside");
+            Click(3.8, 6.2);
+            Click(6.2, 3.8);
+            Assert.Equal(25 + 84, Host.Drawn().Count);
+            h.ResetClipping();
+        }
+
+        [Fact]
+        public void LimitBoxToolKeepsTheBoxOfThreeClicks()
+        {
+            CloudworxHandle h = Start();
+            Run("LimitBox");
+            Click(3, 3);
+            Click(7, 7);
+            Assert.Equal(672, Host.Drawn().Count);
+            // the third click gives the height: the top of the column
+            Click(5.3, 5);
+            Assert.Equal(81 + 84, Host.Drawn().Count);
+            Assert.Equal(24, ScanWorldService.LimitBoxLines.Count);
+            h.ResetClipping();
+        }
+
+        [Fact]
+        public void EscapeReturnsToSelect()
+        {
+            CloudworxHandle h = Start();
+            Run("SectionYBack");
+            Assert.Equal(MouseToolFlag.SECTION_Y_BACK, h.CurrentMouseTool);
+            Host.View.SendKeyDown(27);
+            Assert.Equal(MouseToolFlag.NONE, h.CurrentMouseTool);
+            Click(5, 5);
+            Assert.Equal(672, Host.Drawn().Count);
+        }
+
+        [Fact]
+        public void PickToolOpensThePointInfoOfThePickedPoint()
+        {
+            Start();
+            Run("PointInfo");
+            Assert.Equal("PickingTool.ADSK", Autodesk.Navisworks.Api.Application.ActiveDocument.Tool.CustomToolPluginId);
+            string printed = Host.NativeOutput(() => Click(5, 5));
+            Assert.Contains("[dialog] PointInfo hasPick=1 point=(5.000, 5.000, 0.000)", printed);
+        }
+
+        [Fact]
+        public void ProjectCommands()
+        {
+            CloudworxHandle h = Start();
+            Assert.NotEqual(0, CwApi.ViewIsActive());
+            Assert.Equal(672, Host.Drawn().Count);
+            // the imports from other sources need the licence, which refuses
+            Assert.Contains("licence refused", Host.NativeOutput(() => Run("ImportJetStream")));
+            Assert.Equal(-1, Run("NoSuchCommand"));
+            Run("Close");
+            Assert.Equal(0, CwApi.ViewIsActive());
+            Assert.False(h.IsOpenCloudWorxProj());
+        }
+
+        [Fact]
+        public void DialogCommandsPrintTheirDialogs()
+        {
+            Start();
+            string printed = Host.NativeOutput(() =>
+            {
+                foreach (string command in new[] { "ClippingManager", "ColorMap", "Preferences", "PointSources", "ScanWorldExplorer", "Database", "ChangeServer", "About", "DefectReport" })
+                    Assert.Equal(0, Run(command));
+            });
+            foreach (string dialog in new[] { "ClippingManager", "ColorMap", "Preferences", "PointSourceManager", "ScanWorldExplorer", "DatabaseConfig", "ManageConnections", "About", "DefectReport" })
+                Assert.Contains("[dialog] " + dialog, printed);
+        }
+
+        [Fact]
+        public void DisplayTogglesFlipWhatIsDrawnAndChecked()
+        {
+            CloudworxHandle h = Start();
+            var ribbon = (CommandHandlerPlugin)Autodesk.Navisworks.Api.Application.Plugins.FindPlugin("CloudWorxRibbon.ADSK").LoadPlugin();
+            Assert.True(ribbon.CanExecuteCommand("PointSnap").IsChecked);
+            Run("PointSnap");
+            Assert.False(ribbon.CanExecuteCommand("PointSnap").IsChecked);
+            Run("PointSnap");
+            Run("Silhouette");
+            Assert.True(ribbon.CanExecuteCommand("Silhouette").IsChecked);
+            Run("Silhouette");
+            Run("DensityMedium");
+            Assert.Equal(672 / 3, Host.Drawn().Count);
+            Run("DensityFull");
+            Run("ColorIntensity");
+            Assert.Equal(672, Host.Drawn().Count);
+            Run("ColorRgb");
+            h.SetPointsVisbile(false);
+            Assert.False(ribbon.CanExecuteCommand("PointVisibility").IsChecked);
+            Assert.Empty(Host.Drawn());
+            h.SetPointsVisbile(true);
+        }
+
+        [Fact]
+        public void TruSpaceAndKeyPlanCommands()
+        {
+            CloudworxHandle h = Start();
+            var ribbon = (CommandHandlerPlugin)Autodesk.Navisworks.Api.Application.Plugins.FindPlugin("CloudWorxRibbon.ADSK").LoadPlugin();
+            Assert.Contains("[engine] key plan open", Host.NativeOutput(() => Run("KeyPlanOpen")));
+            Run("TruSpaceOpen");
+            Assert.Equal(MouseToolFlag.TRUSPACE_REOPEN, h.CurrentMouseTool);
+            // the pick opens the panorama at the nearest scanner and moves the host camera there
+            Assert.Contains("TruSpace open at scanner 0", Host.NativeOutput(() => Click(3, 3)));
+            Assert.True(ribbon.CanExecuteCommand("TruSpaceShowHide").IsChecked);
+            Viewpoint v = Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentViewpoint.Value;
+            Assert.Equal(2, v.Position.X, 6);
+            Assert.Equal(1.5, v.Position.Z, 6);
+            Run("TruSpaceShowHide");
+            Assert.False(ribbon.CanExecuteCommand("TruSpaceShowHide").IsChecked);
+            Run("TruSpaceClose");
+            Run("KeyPlanClose");
+        }
+    }
+}
