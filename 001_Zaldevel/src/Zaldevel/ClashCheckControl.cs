@@ -247,6 +247,7 @@ namespace Zaldevel
 
         void RefreshResults()
         {
+            if (Disposing || IsDisposed) return;
             mResultGrid.Rows.Clear();
             ClashTest test = SelectedTest;
             if (test == null) return;
