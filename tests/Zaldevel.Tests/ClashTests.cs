@@ -12,11 +12,21 @@ namespace Zaldevel.Tests
     /// The Interference Check pane on the demo scan with a model of three boxes: one round the
     /// lower column (x, y 4..6, z 0..2.2), one far away, one ending 1 cm before the wall at x = 10.
     /// </summary>
-    public class ClashTests
+    public class ClashTests : IDisposable
     {
         static Model sModel;
+        ClashCheckControl mPane;
 
-        static ClashCheckControl Pane(out Document doc)
+        /// <summary>
+        /// The pane is closed after each test, and what it showed is undone.
+        /// </summary>
+        public void Dispose()
+        {
+            mPane?.ResetChangedItem();
+            mPane?.Dispose();
+        }
+
+        ClashCheckControl Pane(out Document doc)
         {
             Host.ImportDemo();
             doc = Autodesk.Navisworks.Api.Application.ActiveDocument;
@@ -27,7 +37,7 @@ namespace Zaldevel.Tests
                 doc.MergeFile(obj);
                 sModel = doc.Models.Last();
             }
-            ClashCheckControl pane = new ClashCheckControl();
+            ClashCheckControl pane = mPane = new ClashCheckControl();
             pane.CreateControl();
             Press(pane, LSTR.DeleteAll);
             return pane;
@@ -64,6 +74,8 @@ namespace Zaldevel.Tests
             Press(pane, LSTR.Run);
             for (int i = 0; i < 500 && pane.IsRuning(); i++) Thread.Sleep(10);
             Assert.False(pane.IsRuning());
+            // the worker hands the refresh of the grids to the pane's thread
+            System.Windows.Forms.Application.DoEvents();
             return ClashCheckControl.ExportText().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
         }
 

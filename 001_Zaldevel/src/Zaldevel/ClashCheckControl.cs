@@ -176,7 +176,7 @@ namespace Zaldevel
         {
             ClashCheckResult result = SelectedResult;
             CloudworxHandle handle = StaticUtility.GlobalCWorxHnd;
-            if (result == null || handle == null) return;
+            if (result == null || handle == null || Disposing || IsDisposed) return;
             ResetChangedItem();
             if (result.Points != null) handle.AddRangeHilightPoint(new List<Point3D>(result.Points));
             ModelItem item = result.ModelItem;
@@ -232,6 +232,7 @@ namespace Zaldevel
 
         void RefreshTests()
         {
+            if (Disposing || IsDisposed) return;
             ClashTest selected = SelectedTest;
             mTestGrid.Rows.Clear();
             foreach (ClashTest t in sTests)
