@@ -32,6 +32,14 @@ namespace Zaldevel.Tests
                     IntPtr created = sForm.Handle;
                     created = View.Handle;
                     Autodesk.Navisworks.Api.Application.Gui.MainWindow = sForm;
+                    // a shown dock pane gets a parent window in the main window
+                    Autodesk.Navisworks.Api.Plugins.DockPanePlugin.PaneHost = plugin =>
+                    {
+                        Panel pane = new Panel { Size = new System.Drawing.Size(300, 300) };
+                        sForm.Controls.Add(pane);
+                        pane.CreateControl();
+                        return pane;
+                    };
                     // A point-cloud project merged into the document becomes a model of its own.
                     Document.ExternalLoader = (doc, file) => Document.NewModel(file);
                     // the plug-in registered with the host, and its bridge's handle

@@ -177,5 +177,16 @@ namespace Zaldevel.Tests
             Run("TruSpaceClose");
             Run("KeyPlanClose");
         }
+
+        [Fact]
+        public void InterferenceCheckCommandShowsAndHidesItsPane()
+        {
+            Start();
+            PluginRecord record = Autodesk.Navisworks.Api.Application.Plugins.FindPlugin("Zaldevel.IntraClashDetective.ADSK");
+            Run("InterferenceCheck");
+            Assert.True(((DockPanePlugin)record.LoadedPlugin).Visible);
+            Run("InterferenceCheck");
+            Assert.False(((DockPanePlugin)record.LoadedPlugin).Visible);
+        }
     }
 }
