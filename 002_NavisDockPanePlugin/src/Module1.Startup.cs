@@ -96,12 +96,10 @@ internal static partial class Module1
         FailUnloadRegistration(a);
         FixExternalPoints fix;
         CreateFixExternalPoints(&fix);
-        LiNwcLoaderRegister((sbyte*)LoaderNameAnsi, StaticUtility_Extension, sLoad);
+        LiNwcLoaderRegister((sbyte*)LoaderNameAnsi, Zaldevel.StaticUtility.Extension, sLoad);
         initializedNative = true;
         startupFlag = true;
     }
-
-    static string StaticUtility_Extension => Zaldevel.StaticUtility.Extension;
 
     internal static bool NeedsProcessInitialization() => true;
     internal static bool NeedsAppDomainInitialization() => true;

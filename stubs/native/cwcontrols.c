@@ -161,7 +161,7 @@ static int kept(int i)
     PNT3D p = pt(i);
     for (int k = 0; k < S.nClips; k++) {
         const Clip *c = &S.clips[k];
-        double sx, sy, depth, s;
+        double sx, sy, depth;
         switch (c->kind) {
         case CLIP_BOX:
             if (!inside_box(c, p)) return 0;
@@ -180,7 +180,6 @@ static int kept(int i)
             break;
         }
         }
-        (void)s;
     }
     return 1;
 }
