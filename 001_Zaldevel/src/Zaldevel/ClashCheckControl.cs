@@ -297,14 +297,9 @@ namespace Zaldevel
         public static CYBBOX GetBBoxFromItem(ModelItem item)
         {
             BoundingBox3D box = item.BoundingBox();
-            CYBBOX result = new CYBBOX
-            {
-                minCorner = new PNT3D(box.Min.X, box.Min.Y, box.Min.Z),
-                maxCorner = new PNT3D(box.Max.X, box.Max.Y, box.Max.Z)
-            };
-            PNT3D min = result.minCorner, max = result.maxCorner;
-            result.minCorner = new PNT3D(NavisworksApplication.FromCad(min.x), NavisworksApplication.FromCad(min.y), NavisworksApplication.FromCad(min.z));
-            result.maxCorner = new PNT3D(NavisworksApplication.FromCad(max.x), NavisworksApplication.FromCad(max.y), NavisworksApplication.FromCad(max.z));
+            CYBBOX result;
+            result.minCorner = new PNT3D(NavisworksApplication.FromCad(box.Min.X), NavisworksApplication.FromCad(box.Min.Y), NavisworksApplication.FromCad(box.Min.Z));
+            result.maxCorner = new PNT3D(NavisworksApplication.FromCad(box.Max.X), NavisworksApplication.FromCad(box.Max.Y), NavisworksApplication.FromCad(box.Max.Z));
             return result;
         }
 
