@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using Autodesk.Navisworks.Api;
 using SelviZa.CloudWorx;
 using Xunit;
 
@@ -34,7 +37,7 @@ namespace Zaldevel.Tests
             h.ApplyClipping(new PNT3D(0, 0, 0.9), new PNT3D(0, 0, 1.1), new PNT3D(0, 0, 1));
             Assert.Equal(21 + 12, Host.Drawn().Count);
             h.MoveActiveSlice(true);
-            Assert.All(Host.Drawn(), p => Assert.InRange(p[2], 1.09, 1.31));
+            Assert.All(Host.Drawn(), p => Assert.InRange(p.Z, 1.09, 1.31));
             h.ResetClipping();
             Assert.Equal(672, Host.Drawn().Count);
 
@@ -60,32 +63,40 @@ namespace Zaldevel.Tests
         }
 
         [Fact]
-        public void PickNearAProjectedPointReturnsItAndEmptySpaceReturnsNone()
+        public void ProjectsGoThroughThePluginsLoaderToTheViewAndTheMeasurePick()
         {
-            CloudworxHandle h = Host.ImportDemo();
+            // the demo import is drawn through the loader's render callback
+            Host.ImportDemo();
             Host.TopView();
-            // a pixel off the centre (5, 5); the column is 7 px away
-            PNT3D hit = h.PickPoint(321, 239, 5, false);
-            Assert.Equal(new[] { 5.0, 5.0, 0.0 }, new[] { hit.x, hit.y, hit.z });
-            // far outside the cloud: the screen point is unprojected instead
-            PNT3D miss = h.PickPoint(10, 10, 5, false);
-            Assert.True(miss.x < 0 && miss.y < 0);
-        }
+            Assert.Equal(672, Host.Drawn().Count);
+            Document doc = Autodesk.Navisworks.Api.Application.ActiveDocument;
+            doc.Tool.Value = Tool.MeasurePointToPoint;
+            try
+            {
+                // the pixel of (5, 5, 0), and empty space, where the screen point is unprojected
+                Point3D hit = NavisHost.MainWindow.MeasurePick(Host.View.View, 321, 241);
+                Assert.Equal(new[] { 5.0, 5.0, 0.0 }, new[] { hit.X, hit.Y, hit.Z });
+                Point3D miss = NavisHost.MainWindow.MeasurePick(Host.View.View, 10, 470);
+                Assert.True(miss.X < 0 && miss.Y < 0);
+            }
+            finally { doc.Tool.Value = Tool.Select; }
 
-        [Fact]
-        public void OpeningAProjectIsRefusedByTheLicence()
-        {
-            CloudworxHandle h = Host.ImportDemo();
-            string project = System.IO.Path.GetTempFileName() + StaticUtility.Extension;
-            CwApi.SaveProject(project);
-            h.ResetClipping();
-            CwApi.SaveProject(project);
-            // the open document is closed, then the licence refuses the new one
-            h.CloseProject();
-            Assert.True(h.OpenProject(project));
+            // saved as a new project, the model reopened from it draws the same points
+            string project = Path.GetTempFileName() + StaticUtility.Extension;
+            Environment.SetEnvironmentVariable("CW_SELECT_FILE", project);
+            try { PluginTests.Run("SaveAs"); }
+            finally { Environment.SetEnvironmentVariable("CW_SELECT_FILE", null); }
+            Assert.Equal(project, doc.Models.Last().FileName);
+            Assert.Equal(672, Host.Drawn().Count);
+
+            // opened as a model, a project reaches the licence, which refuses; the next idle closes it
+            PluginTests.Run("Close");
+            int models = doc.Models.Count;
+            Assert.Contains("licence refused", Host.NativeOutput(() => doc.MergeFile(project)));
+            Assert.Equal(models + 1, doc.Models.Count);
+            System.Windows.Forms.Application.RaiseIdle(EventArgs.Empty);
+            Assert.Equal(models, doc.Models.Count);
             Assert.Equal(0, CwApi.ViewIsActive());
-            Assert.True(h.mbRequestClose);
-            Assert.Equal(0, CloudWorxUtils.LoadLicense());
         }
     }
 }

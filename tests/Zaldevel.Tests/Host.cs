@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Autodesk.Navisworks.Api;
@@ -10,44 +11,30 @@ using SelviZa.CloudWorx;
 namespace Zaldevel.Tests
 {
     /// <summary>
-    /// The host stand-in's main window with its render view, and the one CloudworxHandle created
-    /// beside it, as the plug-in's bridge creates it.
+    /// The host program's main window with the plug-in loaded as the host loads it, so point-cloud
+    /// files go through the plug-in's loader; the handle is the one its bridge holds.
     /// </summary>
     static class Host
     {
-        static Form sForm;
-        static CloudworxHandle sHandle;
+        static NavisHost.MainWindow sWindow;
         public static ViewControl View;
 
         public static CloudworxHandle Handle
         {
             get
             {
-                if (sHandle == null)
+                if (sWindow == null)
                 {
-                    sForm = new Form { Width = 700, Height = 560 };
-                    View = new ViewControl { Location = new System.Drawing.Point(0, 0), Size = new System.Drawing.Size(640, 480) };
-                    sForm.Controls.Add(View);
-                    sForm.CreateControl();
-                    IntPtr created = sForm.Handle;
+                    // a 640 x 480 render view beside the panes
+                    sWindow = new NavisHost.MainWindow { ClientSize = new System.Drawing.Size(640 + 420, 480) };
+                    View = sWindow.ViewCtl;
+                    IntPtr created = sWindow.Handle;
                     created = View.Handle;
-                    Autodesk.Navisworks.Api.Application.Gui.MainWindow = sForm;
-                    // a shown dock pane gets a parent window in the main window
-                    Autodesk.Navisworks.Api.Plugins.DockPanePlugin.PaneHost = plugin =>
-                    {
-                        Panel pane = new Panel { Size = new System.Drawing.Size(300, 300) };
-                        sForm.Controls.Add(pane);
-                        pane.CreateControl();
-                        return pane;
-                    };
-                    // A point-cloud project merged into the document becomes a model of its own.
-                    Document.ExternalLoader = (doc, file) => Document.NewModel(file);
-                    // the plug-in registered with the host, and its bridge's handle
-                    Autodesk.Navisworks.Api.Application.Plugins.AddAssembly(typeof(CloudWorxRibbon).Assembly);
-                    unsafe { Module1.CreateCloudWorxBridge(null); }
-                    sHandle = NavisDockPanePlugin.Navisworks_API.CloudworxBridge.mHandle;
+                    sWindow.LoadPlugins(typeof(CloudWorxRibbon).Assembly.Location);
                 }
-                return sHandle;
+                // a command given before any file was opened creates the bridge, as the ribbon does
+                unsafe { if (NavisDockPanePlugin.Navisworks_API.CloudworxBridge.mHandle == null) Module1.CreateCloudWorxBridge(null); }
+                return NavisDockPanePlugin.Navisworks_API.CloudworxBridge.mHandle;
             }
         }
 
@@ -61,7 +48,7 @@ namespace Zaldevel.Tests
             if (CwApi.ViewIsActive() != 0)
                 CwApi.SaveProject(Path.GetTempFileName());
             h.ImportDemoFile();
-            return h;
+            return Handle;
         }
 
         /// <summary>
@@ -77,21 +64,6 @@ namespace Zaldevel.Tests
             v.FarPlaneDistance = 100;
             Handle.SetView(v);
             Handle.SyncCamera(640, 480);
-        }
-
-        /// <summary>
-        /// Records the points CloudworxHandle.DrawPoints hands out.
-        /// </summary>
-        public class Recorder : IDrawPoints
-        {
-            public readonly List<float[]> Points = new List<float[]>();
-            public void DrawFloatPoints(int fill, IntPtr ptrPoints, IntPtr ptrColors)
-            {
-                float[] xyz = new float[3 * fill];
-                Marshal.Copy(ptrPoints, xyz, 0, xyz.Length);
-                for (int i = 0; i < fill; i++) Points.Add(new[] { xyz[3 * i], xyz[3 * i + 1], xyz[3 * i + 2] });
-            }
-            public void DrawBitmap(int bmpWidth, int bmpHeight, IntPtr bmpData, IntPtr zData) { }
         }
 
         /// <summary>
@@ -121,11 +93,9 @@ namespace Zaldevel.Tests
         [DllImport("libc")] static extern int open(string path, int flags);
         [DllImport("libc")] static extern int fflush(IntPtr stream);
 
-        public static List<float[]> Drawn()
-        {
-            Recorder r = new Recorder();
-            Handle.DrawPoints(r);
-            return r.Points;
-        }
+        /// <summary>
+        /// The points the loaded scenes draw into the view through the loader's render callback.
+        /// </summary>
+        public static List<Point3D> Drawn() => ViewControl.PointSource(View.View).Select(p => p.Key).ToList();
     }
 }

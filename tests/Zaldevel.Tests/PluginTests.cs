@@ -12,7 +12,7 @@ namespace Zaldevel.Tests
     /// </summary>
     public class PluginTests
     {
-        static int Run(string command) =>
+        internal static int Run(string command) =>
             ((CommandHandlerPlugin)Autodesk.Navisworks.Api.Application.Plugins.FindPlugin("CloudWorxRibbon.ADSK").LoadPlugin()).ExecuteCommand(command);
 
         static void Click(double x, double y) => Host.View.SendMouseDown((int)(320 + 24 * (x - 5)), (int)(240 - 24 * (y - 5)));
