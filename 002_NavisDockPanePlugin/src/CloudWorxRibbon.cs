@@ -41,18 +41,18 @@ internal class CloudWorxRibbon : CommandHandlerPlugin
         ["DefectReport"] = h => h.DefectReport(),
         ["Help"] = h => h.CwHelp(),
         // clipping
-        ["LimitBox"] = h => h.DefineLimitBox(),
-        ["HideOutside"] = h => h.HideOutSide(),
-        ["HideInside"] = h => h.HideInSide(),
-        ["SliceX"] = h => h.SliceClipping(MouseToolFlag.SLICE_XAXIS),
-        ["SliceY"] = h => h.SliceClipping(MouseToolFlag.SLICE_YAXIS),
-        ["SliceZ"] = h => h.SliceClipping(MouseToolFlag.SLICE_ZAXIS),
-        ["SectionXRight"] = h => h.SectionClipping(MouseToolFlag.SECTION_X_RIGH),
-        ["SectionXLeft"] = h => h.SectionClipping(MouseToolFlag.SECTION_X_LEFT),
-        ["SectionYFront"] = h => h.SectionClipping(MouseToolFlag.SECTION_Y_FRONT),
-        ["SectionYBack"] = h => h.SectionClipping(MouseToolFlag.SECTION_Y_BACK),
-        ["SectionZTop"] = h => h.SectionClipping(MouseToolFlag.SECTION_Z_TOP),
-        ["SectionZBottom"] = h => h.SectionClipping(MouseToolFlag.SECTION_Z_BOTTOM),
+        ["LimitBox"] = StartTool(h => h.DefineLimitBox()),
+        ["HideOutside"] = StartTool(h => h.HideOutSide()),
+        ["HideInside"] = StartTool(h => h.HideInSide()),
+        ["SliceX"] = StartTool(h => h.SliceClipping(MouseToolFlag.SLICE_XAXIS)),
+        ["SliceY"] = StartTool(h => h.SliceClipping(MouseToolFlag.SLICE_YAXIS)),
+        ["SliceZ"] = StartTool(h => h.SliceClipping(MouseToolFlag.SLICE_ZAXIS)),
+        ["SectionXRight"] = StartTool(h => h.SectionClipping(MouseToolFlag.SECTION_X_RIGH)),
+        ["SectionXLeft"] = StartTool(h => h.SectionClipping(MouseToolFlag.SECTION_X_LEFT)),
+        ["SectionYFront"] = StartTool(h => h.SectionClipping(MouseToolFlag.SECTION_Y_FRONT)),
+        ["SectionYBack"] = StartTool(h => h.SectionClipping(MouseToolFlag.SECTION_Y_BACK)),
+        ["SectionZTop"] = StartTool(h => h.SectionClipping(MouseToolFlag.SECTION_Z_TOP)),
+        ["SectionZBottom"] = StartTool(h => h.SectionClipping(MouseToolFlag.SECTION_Z_BOTTOM)),
         ["SliceForward"] = h => h.MoveActiveSlice(true),
         ["SliceBack"] = h => h.MoveActiveSlice(false),
         ["ResetClipping"] = h => h.ResetClipping(),
@@ -79,6 +79,17 @@ internal class CloudWorxRibbon : CommandHandlerPlugin
         ["TruSpaceShowHide"] = h => h.ShowHideTruspace(),
         // the Interference Check pane
         ["InterferenceCheck"] = h => h.ShowClashTool(),
+    };
+
+    /// <summary>
+    /// A clipping tool started from the ribbon starts with no picks: the controller resets the
+    /// tool that ran before and initializes the one started.
+    /// </summary>
+    static Action<CloudworxHandle> StartTool(Action<CloudworxHandle> start) => h =>
+    {
+        start(h);
+        Controller.Global.UpdateTool((int)MouseToolFlag.NONE);
+        Controller.Global.UpdateTool((int)h.CurrentMouseTool);
     };
 
     /// <summary>

@@ -82,23 +82,20 @@ namespace Zaldevel.Tests
         }
 
         [Fact]
-        public void LimitBoxLinesAreTheTwelveEdgesOfEachShownBox()
+        public void LimitBoxLinesAreTheTwelveEdgesOfTheBoxOnShow()
         {
             LimitBoxEditService service = new LimitBoxEditService();
-            service.OnLimitBoxHideAll();
             service.OnLimitBoxShow(new PNT3D(0, 0, 0), new PNT3D(1, 2, 3), true);
             Assert.Equal(24, ScanWorldService.LimitBoxLines.Count);
             for (int i = 0; i < 24; i += 2)
                 Assert.Equal(1, new[] { 1.0, 2, 3 }.Count(d => Math.Abs((ScanWorldService.LimitBoxLines[i + 1] - ScanWorldService.LimitBoxLines[i]).Length - d) < 1e-9));
 
-            // a box turned a quarter about Z: its edges run along the turned axes
+            // a box turned a quarter about Z replaces it: its edges run along the turned axes
             Quaternion turn = new Quaternion(new Vector3D(0, 0, 1), Math.PI / 2);
             service.OnLimitBoxShow(new Point3D(0, 0, 0), new Point3D(-2, 1, 3), turn, true);
-            Assert.Equal(48, ScanWorldService.LimitBoxLines.Count);
+            Assert.Equal(24, ScanWorldService.LimitBoxLines.Count);
             Assert.Contains(ScanWorldService.LimitBoxLines, p => p.DistanceTo(new Point3D(-2, 0, 0)) < 1e-9);
 
-            service.OnLimitBoxShow(new PNT3D(0, 0, 0), new PNT3D(1, 2, 3), false);
-            Assert.Equal(24, ScanWorldService.LimitBoxLines.Count);
             service.OnLimitBoxHideAll();
             Assert.Empty(ScanWorldService.LimitBoxLines);
         }

@@ -17,6 +17,8 @@ namespace Zaldevel.Tests
 
         static void Click(double x, double y) => Host.View.SendMouseDown((int)(320 + 24 * (x - 5)), (int)(240 - 24 * (y - 5)));
 
+        static void Move(double x, double y) => Host.View.SendMouseMove((int)(320 + 24 * (x - 5)), (int)(240 - 24 * (y - 5)));
+
         static CloudworxHandle Start()
         {
             CloudworxHandle h = Host.ImportDemo();
@@ -28,6 +30,9 @@ namespace Zaldevel.Tests
         public void SliceToolKeepsTheSlabBetweenTwoClicks()
         {
             CloudworxHandle h = Start();
+            // the pick of the Z slice is dropped when the X slice starts
+            Run("SliceZ");
+            Click(3, 5);
             Run("SliceX");
             Assert.Equal("ClippingSlice.ADSK", Autodesk.Navisworks.Api.Application.ActiveDocument.Tool.CustomToolPluginId);
             Click(3, 5);
@@ -74,6 +79,10 @@ namespace Zaldevel.Tests
         public void LimitBoxToolKeepsTheBoxOfThreeClicks()
         {
             CloudworxHandle h = Start();
+            // a corner picked before another host tool took over is dropped when the tool restarts
+            Run("LimitBox");
+            Click(3, 3);
+            Autodesk.Navisworks.Api.Application.ActiveDocument.Tool.Value = Tool.NavigationOrbit;
             Run("LimitBox");
             Click(3, 3);
             Click(7, 7);
@@ -81,8 +90,22 @@ namespace Zaldevel.Tests
             // the third click gives the height: the top of the column
             Click(5.3, 5);
             Assert.Equal(81 + 84, Host.Drawn().Count);
-            Assert.Equal(24, ScanWorldService.LimitBoxLines.Count);
             h.ResetClipping();
+        }
+
+        [Fact]
+        public void LimitBoxPreviewIsOneBoxThatFollowsTheCursorUntilEscape()
+        {
+            Start();
+            Run("LimitBox");
+            Click(3, 3);
+            Move(6, 6);
+            Move(7, 7);
+            // the twelve edges of one box, as point pairs
+            Assert.Equal(24, ScanWorldService.LimitBoxLines.Count);
+            Assert.Contains(ScanWorldService.LimitBoxLines, p => p.X == 7 && p.Y == 7);
+            Host.View.SendKeyDown(27);
+            Assert.Empty(ScanWorldService.LimitBoxLines);
         }
 
         [Fact]

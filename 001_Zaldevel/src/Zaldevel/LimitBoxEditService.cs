@@ -5,12 +5,12 @@ using SelviZa.LinearAlgebra;
 namespace Zaldevel
 {
     /// <summary>
-    /// Keeps the limit boxes on show and writes their 12 edges, as point pairs, into
-    /// ScanWorldService.LimitBoxLines for the overlay.
+    /// Keeps the limit box on show, one box that each show replaces and each hide clears, and
+    /// writes its 12 edges, as point pairs, into ScanWorldService.LimitBoxLines for the overlay.
     /// </summary>
     public class LimitBoxEditService
     {
-        private static readonly List<Point3D[]> mBoxes = new List<Point3D[]>();
+        private static Point3D[] mBox;
 
         /// <summary>
         /// Shows or hides the box with opposite corners corner1 and corner2 whose edges run along
@@ -29,8 +29,7 @@ namespace Zaldevel
                     if ((i & (1 << k)) != 0) c = c + axes[k];
                 corners[i] = c;
             }
-            mBoxes.RemoveAll(b => b[0].DistanceTo(corners[0]) < 1e-9 && b[7].DistanceTo(corners[7]) < 1e-9);
-            if (show) mBoxes.Add(corners);
+            mBox = show ? corners : null;
             Update();
         }
 
@@ -44,21 +43,20 @@ namespace Zaldevel
 
         public void OnLimitBoxHideAll()
         {
-            mBoxes.Clear();
+            mBox = null;
             Update();
         }
 
         private static void Update()
         {
             List<Point3D> lines = new List<Point3D>();
-            foreach (Point3D[] c in mBoxes)
-                for (int i = 0; i < 8; i++)
-                    for (int k = 0; k < 3; k++)
-                        if ((i & (1 << k)) == 0)
-                        {
-                            lines.Add(c[i]);
-                            lines.Add(c[i | (1 << k)]);
-                        }
+            for (int i = 0; mBox != null && i < 8; i++)
+                for (int k = 0; k < 3; k++)
+                    if ((i & (1 << k)) == 0)
+                    {
+                        lines.Add(mBox[i]);
+                        lines.Add(mBox[i | (1 << k)]);
+                    }
             ScanWorldService.LimitBoxLines = lines;
         }
     }

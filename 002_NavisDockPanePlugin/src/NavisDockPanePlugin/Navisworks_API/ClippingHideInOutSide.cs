@@ -50,7 +50,7 @@ namespace NavisDockPanePlugin.Navisworks_API
                         // away.
                         y = view.Height - y;
                         mLastY = view.Height - mLastY;
-                        // Any tool other than HIDEOUTSIDE, which here can only be HIDEINSIDE,
+                        // Any tool other than HIDE_OUTSIDE, which here can only be HIDE_INSIDE,
                         // hides the inside.
                         byte hideInside = (byte)((CloudworxBridge.mHandle.CurrentMouseTool != Zaldevel.MouseToolFlag.HIDE_OUTSIDE) ? 1 : 0);
                         int v = mLastY;
@@ -132,7 +132,7 @@ namespace NavisDockPanePlugin.Navisworks_API
         protected override void InitializeToolFlag()
         {
             // The flag follows whichever hide mode is active when the tool is built. Every other
-            // mode maps to HIDEINSIDE.
+            // mode maps to HIDE_INSIDE.
             if (CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDE_OUTSIDE)
                 mMouseToolFlag = (int)Zaldevel.MouseToolFlag.HIDE_OUTSIDE;
             else

@@ -77,7 +77,7 @@ namespace NavisDockPanePlugin.Navisworks_API
 
         /// <summary>
         /// Maps the handle's current mouse tool to an axis normal. Any tool that is not a slice or
-        /// section, SELECT included, falls back to +X.
+        /// section, NONE included, falls back to +X.
         /// </summary>
         public static PNT3D GetClippingNormal()
         {
