@@ -6,7 +6,10 @@
  * - The view sent by UpdateView drives picking, fences and the drawn batches; batches skip clipped
  *   points and honour density and colour mode.
  * - Dialog launchers print one line naming the dialog; strings by resource id name the id; the file
- *   dialog answers with the path in CW_SELECT_FILE, else cancel.
+ *   dialog answers with the path in CW_SELECT_FILE, else cancel. CW_DIALOG_BUTTON names the button
+ *   the user presses in the dialog that opens, which fires that button's callback: "alignview N"
+ *   (clipping manager, clip N), "alignscanner N" or "hidescan N" (scan world explorer, scanner N),
+ *   "pickcentre" (point info).
  * - Every licence entry point refuses. */
 #define _GNU_SOURCE
 #include <dlfcn.h>
@@ -35,8 +38,8 @@ typedef struct {
 typedef struct { double dlist[16]; } DCB_Data;
 typedef int (*DocumentCallback)(int cbType, DCB_Data *data);
 
-enum { DCB_SCENE_CHANGE = 0, DCB_VARIABLE_CHG = 1, DCB_TOOL_PICK_CENTER = 4, DCB_VIEW_CHANGE = 6,
-       DCB_CLIPPING_CHANGE = 7, DCB_ADD_SCAN_FOV = 10, DCB_REMOVE_ALL_SCANS = 11, DCB_LIMIT_BOX_SHOW = 17,
+enum { DCB_SCENE_CHANGE = 0, DCB_VARIABLE_CHG = 1, DCB_ALIGN_VIEW = 2, DCB_TOOL_PICK_CENTER = 4, DCB_VIEW_CHANGE = 6,
+       DCB_CLIPPING_CHANGE = 7, DCB_ALIGN_TO_SCANNER = 8, DCB_HIDE_SCAN = 9, DCB_ADD_SCAN_FOV = 10, DCB_REMOVE_ALL_SCANS = 11, DCB_LIMIT_BOX_SHOW = 17,
        DCB_LIMIT_BOX_HIDE = 18, DCB_LIMIT_BOX_HIDE_ALL = 19, DCB_CONTENT_CHANGE = 32, DCB_CREATE_MULTLINE = 49 };
 enum { CLIP_BOX, CLIP_FENCE, CLIP_SLICE, CLIP_SECTION };
 #define MAX_CLIPS 32
@@ -642,6 +645,8 @@ int CwApi_ToolApply(int view)
     (void)view;
     if (!S.active) return -1;
     PNT3D c = centre_near(S.lastPick, 0.5);
+    printf("[engine] line (%.3f, %.3f, %.3f) - (%.3f, %.3f, %.3f)\n", S.lastPick.x, S.lastPick.y, S.lastPick.z, c.x, c.y, c.z);
+    fflush(stdout);
     memset(&d, 0, sizeof d);
     d.dlist[0] = c.x; d.dlist[1] = c.y; d.dlist[2] = c.z;
     fire(DCB_TOOL_PICK_CENTER, &d);
@@ -790,17 +795,81 @@ int CwApi_KeyPlanClose(void) { S.keyPlanOpen = 0; printf("[engine] key plan clos
 /* ---- dialogs and console ---- */
 
 #define DIALOG(name, fmt, ...) { printf("[dialog] " name fmt "\n", __VA_ARGS__); fflush(stdout); return 0; }
-int CwApi_LaunchPointInfoDialog(CYPICKPNT *p) DIALOG("PointInfo", " hasPick=%d point=(%.3f, %.3f, %.3f)", p ? p->hasPick : 0, p ? p->point.x : 0, p ? p->point.y : 0, p ? p->point.z : 0)
 int CwApi_LaunchAboutDialogEx(int vendor, int showLic) DIALOG("About", " vendor=%d showLicense=%d", vendor, showLic)
-int CwApi_LaunchClippingDialogEx(int alignView, int editClip) DIALOG("ClippingManager", " alignView=%d editClip=%d clips=%d", alignView, editClip, S.nClips)
 int CwApi_LaunchColorMapDialogEx(int lite) DIALOG("ColorMap", " lite=%d", lite)
 int CwApi_LaunchDbConfigDialog(void) DIALOG("DatabaseConfig", "%s", "")
 int CwApi_LaunchManageConnections(int type) DIALOG("ManageConnections", " type=%d", type)
 int CwApi_LaunchPointSourceManagerDialog(void) DIALOG("PointSourceManager", " source=%s", S.source)
 int CwApi_LaunchPreferencesDialogEx(int mask, int pane) DIALOG("Preferences", " mask=%d pane=%d", mask, pane)
-int CwApi_LaunchScanWorldExplorerDialog(int alignScanner) DIALOG("ScanWorldExplorer", " alignScanner=%d scanners=%d", alignScanner, S.nScanners)
 int CwApi_LaunchSmartView(void) DIALOG("SmartView", "%s", "")
 int CwApi_LaunchTruSpaceSyncDialog(void) DIALOG("TruSpaceSync", " sync=%d", S.truspaceSync)
+
+/* Whether CW_DIALOG_BUTTON names this button, with the index after it (below count). */
+static int pressed(const char *button, int count, int *index)
+{
+    const char *s = getenv("CW_DIALOG_BUTTON");
+    size_t n = strlen(button);
+    if (!s || strncmp(s, button, n) != 0 || (s[n] && s[n] != ' ')) return 0;
+    *index = s[n] ? atoi(s + n + 1) : 0;
+    if (count >= 0 && (*index < 0 || *index >= count)) return 0;
+    printf("[dialog] pressed %s\n", s);
+    fflush(stdout);
+    return 1;
+}
+
+/* Pick centre asks the host for the pick tool (3), whose next pick makes a line. */
+int CwApi_LaunchPointInfoDialog(CYPICKPNT *p)
+{
+    int k, tool = 3;
+    DCB_Data d;
+    printf("[dialog] PointInfo hasPick=%d point=(%.3f, %.3f, %.3f)\n", p ? p->hasPick : 0, p ? p->point.x : 0, p ? p->point.y : 0, p ? p->point.z : 0);
+    fflush(stdout);
+    if (pressed("pickcentre", -1, &k)) {
+        memset(&d, 0, sizeof d);
+        memcpy(&d.dlist[0], &tool, sizeof tool);
+        fire(DCB_CREATE_MULTLINE, &d);
+    }
+    return 0;
+}
+
+/* Align view looks along the clip's normal, with an up direction across it. */
+int CwApi_LaunchClippingDialogEx(int alignView, int editClip)
+{
+    int k;
+    DCB_Data d;
+    printf("[dialog] ClippingManager alignView=%d editClip=%d clips=%d\n", alignView, editClip, S.nClips);
+    fflush(stdout);
+    if (alignView && pressed("alignview", S.nClips, &k)) {
+        const Clip *c = &S.clips[k];
+        PNT3D n = c->kind == CLIP_FENCE ? c->cam.fwd : c->kind == CLIP_BOX ? unit(sub(c->d, c->a)) : c->b;
+        double v[6] = {n.x, n.y, n.z, 0, fabs(n.z) < 0.9 ? 0 : 1, fabs(n.z) < 0.9 ? 1 : 0};
+        memset(&d, 0, sizeof d);
+        memcpy(d.dlist, v, sizeof v);
+        fire(DCB_ALIGN_VIEW, &d);
+    }
+    return 0;
+}
+
+/* Align to scanner sends the scanner's position, rotation and far distance; hide sends the same
+ * data as its field of view. */
+int CwApi_LaunchScanWorldExplorerDialog(int alignScanner)
+{
+    int k;
+    DCB_Data d;
+    printf("[dialog] ScanWorldExplorer alignScanner=%d scanners=%d\n", alignScanner, S.nScanners);
+    fflush(stdout);
+    if (pressed("hidescan", S.nScanners, &k)) {
+        scan_fov(k, &d);
+        fire(DCB_HIDE_SCAN, &d);
+    } else if (alignScanner && pressed("alignscanner", S.nScanners, &k)) {
+        scan_fov(k, &d);
+        double v[8] = {d.dlist[6], d.dlist[7], d.dlist[8], d.dlist[9], d.dlist[10], d.dlist[11], d.dlist[12], d.dlist[5]};
+        memset(&d, 0, sizeof d);
+        memcpy(d.dlist, v, sizeof v);
+        fire(DCB_ALIGN_TO_SCANNER, &d);
+    }
+    return 0;
+}
 
 int CwApi_DefectReportV(const wchar16 *extrainfo, void *ap)
 {

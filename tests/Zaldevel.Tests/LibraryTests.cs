@@ -121,27 +121,6 @@ namespace Zaldevel.Tests
         }
 
         [Fact]
-        public void ScanFieldOfViewIsDrawnUntilRemoved()
-        {
-            CloudworxHandle h = Host.Handle;
-            DCB_Data data = new DCB_Data { dlist = new double[16] };
-            double[] fov = { 0, -0.5, 0, Math.PI, 0.5, 10, 1, 2, 3, 0, 0, 0, 1 };
-            Array.Copy(fov, data.dlist, fov.Length);
-            DCB_Data copy = new DCB_Data { dlist = (double[])data.dlist.Clone() };
-            Func<int> polylines = () =>
-            {
-                Autodesk.Navisworks.Api.Graphics g = new Autodesk.Navisworks.Api.Graphics(Host.View.View, null);
-                ScanWorldService.OverlayRenderModel(Host.View.View, g);
-                return g.Drawn.TryGetValue("polyline", out int n) ? n : 0;
-            };
-            int before = polylines();
-            Assert.Equal(0, h.OnCloudWorxCallback(10, ref data));
-            Assert.Equal(before + 5, polylines());
-            Assert.Equal(0, h.OnCloudWorxCallback(9, ref copy));
-            Assert.Equal(before, polylines());
-        }
-
-        [Fact]
         public void MeshTellsInsideFromOutsideOfAClosedBox()
         {
             Host.Handle.ToString();

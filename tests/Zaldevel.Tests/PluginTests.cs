@@ -19,6 +19,17 @@ namespace Zaldevel.Tests
 
         static void Move(double x, double y) => Host.View.SendMouseMove((int)(320 + 24 * (x - 5)), (int)(240 - 24 * (y - 5)));
 
+        /// <summary>
+        /// What the native side prints while action runs with the named button pressed in the
+        /// engine's dialog that opens.
+        /// </summary>
+        static string Pressing(string button, System.Action action)
+        {
+            System.Environment.SetEnvironmentVariable("CW_DIALOG_BUTTON", button);
+            try { return Host.NativeOutput(action); }
+            finally { System.Environment.SetEnvironmentVariable("CW_DIALOG_BUTTON", null); }
+        }
+
         static CloudworxHandle Start()
         {
             CloudworxHandle h = Host.ImportDemo();
@@ -210,6 +221,57 @@ namespace Zaldevel.Tests
             Assert.True(((DockPanePlugin)record.LoadedPlugin).Visible);
             Run("InterferenceCheck");
             Assert.False(((DockPanePlugin)record.LoadedPlugin).Visible);
+        }
+
+        [Fact]
+        public void ClippingManagerAlignsTheViewAlongTheClipsNormal()
+        {
+            CloudworxHandle h = Start();
+            Run("SectionZTop");
+            Click(5.5, 5);
+            Assert.Contains("[dialog] pressed alignview 0", Pressing("alignview 0", () => Run("ClippingManager")));
+            Viewpoint v = Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentViewpoint.Value;
+            Assert.Equal(ViewpointProjection.Orthographic, v.Projection);
+            Assert.Equal(1, v.ViewDirection.Z, 9);
+            h.ResetClipping();
+        }
+
+        [Fact]
+        public void ScanWorldExplorerAlignsTheViewToTheChosenScanner()
+        {
+            Start();
+            Pressing("alignscanner 1", () => Run("ScanWorldExplorer"));
+            Viewpoint v = Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentViewpoint.Value;
+            Assert.Equal(ViewpointProjection.Perspective, v.Projection);
+            Assert.Equal(new[] { 8.0, 8, 1.5 }, new[] { v.Position.X, v.Position.Y, v.Position.Z });
+        }
+
+        [Fact]
+        public void EachScannerShowsItsFrustumUntilTheExplorerHidesIt()
+        {
+            Start();
+            System.Func<int> polylines = () =>
+            {
+                Graphics g = new Graphics(Host.View.View, null);
+                ScanWorldService.OverlayRenderModel(Host.View.View, g);
+                return g.Drawn.TryGetValue("polyline", out int n) ? n : 0;
+            };
+            // the demo's scanners at (2, 2, 1.5) and (8, 8, 1.5), five lines a frustum
+            Assert.Equal(10, polylines());
+            Pressing("hidescan 0", () => Run("ScanWorldExplorer"));
+            Assert.Equal(5, polylines());
+        }
+
+        [Fact]
+        public void PointInfoPickCentreMakesALineAtTheNextPick()
+        {
+            CloudworxHandle h = Start();
+            Run("PointInfo");
+            Pressing("pickcentre", () => Click(5, 5));
+            // the pick tool the button asked for starts on the next idle
+            System.Windows.Forms.Application.RaiseIdle(System.EventArgs.Empty);
+            Assert.Equal(MouseToolFlag.PICK_CENTER, h.CurrentMouseTool);
+            Assert.Contains("[engine] line (4.500, 4.500, 0.000)", Host.NativeOutput(() => Click(4.5, 4.5)));
         }
     }
 }

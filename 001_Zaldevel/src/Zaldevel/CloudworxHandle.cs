@@ -2072,9 +2072,9 @@ namespace Zaldevel
                         return 0;
                     }
                 case DCB_CREATE_MULTLINE:
-                    // Only records the tool id. The actual work runs later in Application_Idle,
-                    // outside the native callback.
-                    return DoCreateMultiLine(ref cbData);
+                    // Only records the tool id, on the current handle like the other branches. The
+                    // actual work runs later in its Application_Idle, outside the native callback.
+                    return StaticUtility.GlobalCWorxHnd.DoCreateMultiLine(ref cbData);
             }
             return -1;
         }

@@ -48,22 +48,22 @@ namespace Zaldevel
 
         public override int GetHashCode()
         {
-            // XOR makes the result independent of order; matching values in different fields can
+            // Each value is weighted by its place, so equal values in different fields do not
             // cancel out.
             int hashcode = GetHashCodeOf(_Translation);
-            hashcode ^= GetHashCodeOf(_Quaternion.Uvw.X);
-            hashcode ^= GetHashCodeOf(_Quaternion.Uvw.Y);
-            hashcode ^= GetHashCodeOf(_Quaternion.Uvw.Z);
-            hashcode ^= GetHashCodeOf(_Quaternion.Scalar);
-            hashcode ^= GetHashCodeOf(_PolarRange.minCorner);
-            hashcode ^= GetHashCodeOf(_PolarRange.maxCorner);
-            hashcode ^= _YUp.GetHashCode();
+            hashcode = hashcode * 31 + GetHashCodeOf(_Quaternion.Uvw.X);
+            hashcode = hashcode * 31 + GetHashCodeOf(_Quaternion.Uvw.Y);
+            hashcode = hashcode * 31 + GetHashCodeOf(_Quaternion.Uvw.Z);
+            hashcode = hashcode * 31 + GetHashCodeOf(_Quaternion.Scalar);
+            hashcode = hashcode * 31 + GetHashCodeOf(_PolarRange.minCorner);
+            hashcode = hashcode * 31 + GetHashCodeOf(_PolarRange.maxCorner);
+            hashcode = hashcode * 31 + _YUp.GetHashCode();
             return hashcode;
         }
 
         private static int GetHashCodeOf(PNT3D x)
         {
-            return GetHashCodeOf(x.x) ^ GetHashCodeOf(x.y) ^ GetHashCodeOf(x.z);
+            return (GetHashCodeOf(x.x) * 31 + GetHashCodeOf(x.y)) * 31 + GetHashCodeOf(x.z);
         }
 
         private static int GetHashCodeOf(double x)
@@ -75,7 +75,7 @@ namespace Zaldevel
 
         private static int GetHashCodeOf(Point3D pos)
         {
-            return GetHashCodeOf(pos.X) ^ GetHashCodeOf(pos.Y) ^ GetHashCodeOf(pos.Z);
+            return (GetHashCodeOf(pos.X) * 31 + GetHashCodeOf(pos.Y)) * 31 + GetHashCodeOf(pos.Z);
         }
     }
 }
