@@ -77,8 +77,9 @@ internal class CloudWorxRibbon : CommandHandlerPlugin
         ["KeyPlanClose"] = h => h.CloseKeyPlan(),
         ["TruSpaceSync"] = h => h.SyncToggle(),
         ["TruSpaceShowHide"] = h => h.ShowHideTruspace(),
-        // the Interference Check pane
+        // the Interference Check pane and the Information form of the selected items
         ["InterferenceCheck"] = h => h.ShowClashTool(),
+        ["Information"] = h => StaticUtility.ShowObjectProperty(),
     };
 
     /// <summary>
@@ -98,7 +99,7 @@ internal class CloudWorxRibbon : CommandHandlerPlugin
     static readonly HashSet<string> WithoutDocument = new HashSet<string>
     {
         "Open", "ImportDemo", "ImportJetStream", "ImportGeoCloud", "ImportPtx", "ImportReg", "ImportLgs", "ImportCyEnt",
-        "ImportMultiStation", "Database", "ChangeServer", "About", "DefectReport", "Help", "InterferenceCheck",
+        "ImportMultiStation", "Database", "ChangeServer", "About", "DefectReport", "Help", "InterferenceCheck", "Information",
     };
 
     /// <summary>

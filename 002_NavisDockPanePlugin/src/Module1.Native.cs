@@ -121,71 +121,71 @@ internal struct _s__ThrowInfo { }
 
 namespace std
 {
-    internal struct AllocatorTag { }
-    internal struct CharAllocator { }
-    internal unsafe struct StringValue
-    {
-        public _Bxty _Bx;
-        public ulong _Mysize;
-        public ulong _Myres;
-        [StructLayout(LayoutKind.Explicit)]
-        internal unsafe struct _Bxty
-        {
-            [FieldOffset(0)] public fixed sbyte _Buf[16];
-            [FieldOffset(0)] public sbyte* _Ptr;
-        }
-    }
-    internal struct CharString { public StringValue _Mypair; }
-    internal struct StringPair { public StringValue _Myval2; }
-    internal struct _Container_base0 { }
-    internal struct _Fake_allocator { }
-    internal struct _Fake_proxy_ptr_impl { }
-    internal unsafe struct _Iterator_base12 { public void* _Myproxy; }
-    internal unsafe struct exception_ptr { public void* _Data1; public void* _Data2; }
+	internal struct AllocatorTag { }
+	internal struct CharAllocator { }
+	internal unsafe struct StringValue
+	{
+		public _Bxty _Bx;
+		public ulong _Mysize;
+		public ulong _Myres;
+		[StructLayout(LayoutKind.Explicit)]
+		internal unsafe struct _Bxty
+		{
+			[FieldOffset(0)] public fixed sbyte _Buf[16];
+			[FieldOffset(0)] public sbyte* _Ptr;
+		}
+	}
+	internal struct CharString { public StringValue _Mypair; }
+	internal struct StringPair { public StringValue _Myval2; }
+	internal struct _Container_base0 { }
+	internal struct _Fake_allocator { }
+	internal struct _Fake_proxy_ptr_impl { }
+	internal unsafe struct _Iterator_base12 { public void* _Myproxy; }
+	internal unsafe struct exception_ptr { public void* _Data1; public void* _Data2; }
 }
 
 namespace CrtImplementationDetails
 {
-    internal enum Progress { NotStarted = 0, Started = 1, Finished = 2 }
-    internal enum __scrt_native_startup_state { uninitialized = 0, initializing = 1, initialized = 2 }
+	internal enum Progress { NotStarted = 0, Started = 1, Finished = 2 }
+	internal enum __scrt_native_startup_state { uninitialized = 0, initializing = 1, initialized = 2 }
 
-    /// <summary>
-    /// Holds the GC handle of the load-failure message while the module starts.
-    /// </summary>
-    internal unsafe struct LanguageSupport { public void* message; }
-    internal unsafe struct GcStringRoot { public void* handle; }
-    internal struct ExitCaller { }
-    internal class ThisModule { }
-    internal static class ClrPlacementNew { internal struct __clr_placement_new_t { } }
-    internal static class ClrPlacementNewAlt { internal struct __clr_placement_new_t { } }
+	/// <summary>
+	/// Holds the GC handle of the load-failure message while the module starts.
+	/// </summary>
+	internal unsafe struct LanguageSupport { public void* message; }
+	internal unsafe struct GcStringRoot { public void* handle; }
+	internal struct ExitCaller { }
+	internal class ThisModule { }
+	internal static class ClrPlacementNew { internal struct __clr_placement_new_t { } }
+	internal static class ClrPlacementNewAlt { internal struct __clr_placement_new_t { } }
 
-    internal class ModuleLoadException : Exception
-    {
-        public ModuleLoadException(string message) : base(message) { }
-        public ModuleLoadException(string message, Exception innerException) : base(message, innerException) { }
-    }
+	internal class ModuleLoadException : Exception
+	{
+		public ModuleLoadException(string message) : base(message) { }
+		public ModuleLoadException(string message, Exception innerException) : base(message, innerException) { }
+	}
 
-    internal class ModuleLoadExceptionHandlerException : ModuleLoadException
-    {
-        public Exception NestedException { get; }
-        public ModuleLoadExceptionHandlerException(string message, Exception innerException, Exception nestedException) : base(message, innerException)
-        {
-            NestedException = nestedException;
-        }
-    }
+	internal class ModuleLoadExceptionHandlerException : ModuleLoadException
+	{
+		public Exception NestedException { get; }
+		public ModuleLoadExceptionHandlerException(string message, Exception innerException, Exception nestedException) : base(message, innerException)
+		{
+			NestedException = nestedException;
+		}
+	}
 
-    /// <summary>
-    /// Runs the module's unload handlers when the application domain goes away.
-    /// </summary>
-    internal static class ModuleUninitializer
-    {
-        internal static class _ModuleUninitializer
-        {
-            internal static void AddHandler(EventHandler handler)
-            {
-                AppDomain.CurrentDomain.DomainUnload += handler;
-                AppDomain.CurrentDomain.ProcessExit += handler;
-            }
-        }
-    }
+	/// <summary>
+	/// Runs the module's unload handlers when the application domain goes away.
+	/// </summary>
+	internal static class ModuleUninitializer
+	{
+		internal static class _ModuleUninitializer
+		{
+			internal static void AddHandler(EventHandler handler)
+			{
+				AppDomain.CurrentDomain.DomainUnload += handler;
+				AppDomain.CurrentDomain.ProcessExit += handler;
+			}
+		}
+	}
 }

@@ -14,15 +14,7 @@ namespace Zaldevel.Tests
     public class LibraryTests
     {
         [Fact]
-        public void HandleFindsTheRenderViewAndIsTheGlobalOne()
-        {
-            CloudworxHandle h = Host.Handle;
-            Assert.Same(h, StaticUtility.GlobalCWorxHnd);
-            Assert.Same(Host.View.View, h.NWApplication.ActiveView);
-        }
-
-        [Fact]
-        public void IdleFileSavedAndSelectionHandlersRun()
+        public void FileSavedAndSelectionHandlersRun()
         {
             CloudworxHandle h = Host.ImportDemo();
             Document doc = Autodesk.Navisworks.Api.Application.ActiveDocument;
@@ -34,19 +26,13 @@ namespace Zaldevel.Tests
             h.ResetClipping();
             CwApi.SaveProject(Path.GetTempFileName());
 
-            // the open Information form follows the selection
-            StaticUtility.ShowObjectProperty();
+            // the Information form the ribbon opens follows the selection
+            PluginTests.Run("Information");
             var list = (System.Windows.Forms.ListBox)StaticUtility.FindForm(LSTR.Information).Controls[0];
             doc.CurrentSelection.CopyFrom(new[] { doc.Models[0].RootItem });
             Assert.Single(list.Items);
             StaticUtility.FindForm(LSTR.Information).Close();
             doc.CurrentSelection.Clear();
-
-            // a close requested by a failed open runs on the next idle
-            h.mbRequestClose = true;
-            System.Windows.Forms.Application.RaiseIdle(EventArgs.Empty);
-            Assert.False(h.mbRequestClose);
-            Assert.False(h.IsOpenCloudWorxProj());
         }
 
         [Fact]

@@ -186,10 +186,10 @@ namespace Zaldevel.Tests
             Run("ColorIntensity");
             Assert.Equal(672, Host.Drawn().Count);
             Run("ColorRgb");
-            h.SetPointsVisbile(false);
+            Run("PointVisibility");
             Assert.False(ribbon.CanExecuteCommand("PointVisibility").IsChecked);
             Assert.Empty(Host.Drawn());
-            h.SetPointsVisbile(true);
+            Run("PointVisibility");
         }
 
         [Fact]

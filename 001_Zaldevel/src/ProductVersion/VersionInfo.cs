@@ -1,3 +1,8 @@
+[assembly: System.Reflection.AssemblyCompany(ProductVersion.VersionInfo.CompanyName)]
+[assembly: System.Reflection.AssemblyCopyright(ProductVersion.VersionInfo.LegalCopyright)]
+[assembly: System.Reflection.AssemblyVersion(ProductVersion.VersionInfo.ProductVersionStr)]
+[assembly: System.Reflection.AssemblyFileVersion(ProductVersion.VersionInfo.ProductVersionStr)]
+
 namespace ProductVersion
 {
     /// <summary>

@@ -15,7 +15,6 @@ namespace SelviZa.Launcher.Services
     {
         private readonly Queue<T> mJobs = new Queue<T>();
         private Thread mThread;
-        private bool mStop;
         private int mBusy;
 
         public abstract void DoThreadJob(T buffer);
@@ -35,23 +34,9 @@ namespace SelviZa.Launcher.Services
                 mJobs.Enqueue(job);
                 if (mThread == null)
                 {
-                    mStop = false;
                     mThread = new Thread(Run) { IsBackground = true, Name = GetType().Name };
                     mThread.Start();
                 }
-                Monitor.Pulse(mJobs);
-            }
-        }
-
-        /// <summary>
-        /// Drops the queued jobs and ends the thread once the running one returns.
-        /// </summary>
-        public void Stop()
-        {
-            lock (mJobs)
-            {
-                mJobs.Clear();
-                mStop = true;
                 Monitor.Pulse(mJobs);
             }
         }
@@ -63,8 +48,7 @@ namespace SelviZa.Launcher.Services
                 T job;
                 lock (mJobs)
                 {
-                    while (mJobs.Count == 0 && !mStop) Monitor.Wait(mJobs);
-                    if (mStop) { mThread = null; return; }
+                    while (mJobs.Count == 0) Monitor.Wait(mJobs);
                     job = mJobs.Dequeue();
                     mBusy++;
                 }
