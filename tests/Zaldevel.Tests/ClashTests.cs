@@ -139,5 +139,45 @@ namespace Zaldevel.Tests
             Assert.Equal(exported, File.ReadAllText(file));
             Press(pane, LSTR.DeleteAll);
         }
+
+        static DataGridView Grid(Control pane, DockStyle dock) => pane.Controls.OfType<DataGridView>().First(g => g.Dock == dock);
+
+        [Fact]
+        public void AResultsStatusIsChosenInItsCell()
+        {
+            ClashCheckControl pane = Pane(out Document doc);
+            RunTest(pane, doc, 0.01M, "Column");
+            DataGridView results = Grid(pane, DockStyle.Fill);
+            results.CurrentCell = results.Rows[0].Cells[LSTR.Status];
+            Assert.True(results.BeginEdit(true));
+            ((ComboBox)results.EditingControl).SelectedItem = LSTR.Active;
+            Assert.True(results.EndEdit());
+            Assert.Equal(LSTR.Active, ClashCheckControl.ExportText().Split('\n')[1].Split('\t')[3]);
+            // the test's counts follow: no new result, one active
+            DataGridViewRow test = Grid(pane, DockStyle.Top).Rows[0];
+            Assert.Equal(new object[] { 0, 1 }, new[] { test.Cells[LSTR.New].Value, test.Cells[LSTR.Active].Value });
+        }
+
+        [Fact]
+        public void UpdateHighlightsTheCurrentClashWithTheCheckedSetting()
+        {
+            ClashCheckControl pane = Pane(out Document doc);
+            RunTest(pane, doc, 0.01M, "Column");
+            DataGridView results = Grid(pane, DockStyle.Fill);
+            results.CurrentCell = results.Rows[0].Cells[0];
+            Func<string, CheckBox> option = null;
+            option = text => pane.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).SelectMany(c => c.Controls.OfType<CheckBox>()).First(b => b.Text == text);
+            ModelItem column = sModel.RootItem.Children.First();
+
+            option(LSTR.HideOthers).Checked = option(LSTR.Transparent).Checked = true;
+            Press(pane, LSTR.Update);
+            Assert.Equal(new[] { column }, sModel.RootItem.Children.Where(i => !i.IsHidden));
+            Assert.Equal(0.5, column.OverrideTransparency);
+
+            option(LSTR.HideOthers).Checked = option(LSTR.Transparent).Checked = false;
+            Press(pane, LSTR.Update);
+            Assert.DoesNotContain(doc.AllItems, i => i.IsHidden);
+            Assert.Equal(0, column.OverrideTransparency);
+        }
     }
 }

@@ -30,10 +30,15 @@ namespace Zaldevel
 		private readonly NumericUpDown mThresholdBox = new NumericUpDown { DecimalPlaces = 3, Increment = 0.005M, Maximum = 10, Value = 0.01M, Width = 70 };
 		private readonly DataGridView mTestGrid = NewGrid();
 		private readonly DataGridView mResultGrid = NewGrid();
+		private readonly CheckBox mHideOthers = NewOption(LSTR.HideOthers), mTransparent = NewOption(LSTR.Transparent),
+			mZoomTo = NewOption(LSTR.ZoomToObj), mModelColor = NewOption(LSTR.ThreeDItem), mBold = NewOption(LSTR.Bold);
+		private bool mHidOthers;
 
 		public ClashCheckControl()
 		{
 			mProcessor = new ClashProcessor(this, this);
+			// made now: made by the first cell edit, it would re-bind the grids in the middle of it
+			BindingContext = new BindingContext();
 			FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
 			AddButton(buttons, LSTR.AddTest, (s, e) => AddTest());
 			AddButton(buttons, LSTR.Run, (s, e) => RunTest(SelectedTest));
@@ -68,7 +73,27 @@ namespace Zaldevel
 			mResultGrid.SelectionChanged += (s, e) => ApplyCurrentSettingForCurrentClash();
 			mResultGrid.CellValueChanged += ResultEdited;
 
+			// the highlight setting: each check box writes its option, Update highlights the
+			// current clash again with it
+			HighLightOption option = StaticUtility.GlobalCWorxHnd?.mHighLightOption ?? default(HighLightOption);
+			mHideOthers.Checked = option.IsHideOther;
+			mTransparent.Checked = option.IsTransparent;
+			mZoomTo.Checked = option.IsZoomTo;
+			mModelColor.Checked = option.IsModelColor;
+			mBold.Checked = option.IsDrawLine;
+			FlowLayoutPanel setting = new FlowLayoutPanel { Dock = DockStyle.Fill };
+			setting.Controls.Add(new Label { Text = LSTR.Isolation + ":", AutoSize = true, Padding = new Padding(0, 6, 0, 0) });
+			setting.Controls.AddRange(new Control[] { mHideOthers, mTransparent, mZoomTo, mModelColor });
+			setting.Controls.Add(new Label { Text = LSTR.PointCloud + ":", AutoSize = true, Padding = new Padding(0, 6, 0, 0) });
+			setting.Controls.Add(mBold);
+			AddButton(setting, LSTR.Update, (s, e) => new ClashTasks(new OneTask(this)).UpdateCount());
+			foreach (CheckBox box in new[] { mHideOthers, mTransparent, mZoomTo, mModelColor, mBold })
+				box.CheckedChanged += (s, e) => WriteSetting();
+			GroupBox group = new GroupBox { Text = LSTR.Setting, Dock = DockStyle.Bottom, Height = 100 };
+			group.Controls.Add(setting);
+
 			Controls.Add(mResultGrid);
+			Controls.Add(group);
 			Controls.Add(new Label { Text = LSTR.Results, Dock = DockStyle.Top, Height = 18 });
 			Controls.Add(mTestGrid);
 			Controls.Add(buttons);
@@ -81,6 +106,22 @@ namespace Zaldevel
 			AllowUserToAddRows = false, AllowUserToDeleteRows = false, ReadOnly = true, RowHeadersVisible = false,
 			SelectionMode = DataGridViewSelectionMode.FullRowSelect, MultiSelect = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells
 		};
+
+		static CheckBox NewOption(string text) => new CheckBox { Text = text, AutoSize = true };
+
+		/// <summary>
+		/// The check boxes into the highlight option of the current handle.
+		/// </summary>
+		void WriteSetting()
+		{
+			CloudworxHandle handle = StaticUtility.GlobalCWorxHnd;
+			if (handle == null) return;
+			handle.mHighLightOption.IsHideOther = mHideOthers.Checked;
+			handle.mHighLightOption.IsTransparent = mTransparent.Checked;
+			handle.mHighLightOption.IsZoomTo = mZoomTo.Checked;
+			handle.mHighLightOption.IsModelColor = mModelColor.Checked;
+			handle.mHighLightOption.IsDrawLine = mBold.Checked;
+		}
 
 		static void AddButton(Control parent, string text, EventHandler click)
 		{
@@ -187,6 +228,7 @@ namespace Zaldevel
 				if (option.IsModelColor) handle.NWApplication.OverrideColor(item, option.ModelColor);
 				if (option.IsTransparent) handle.NWApplication.OverrideTransparent(item, option.TransparentValue);
 				if (option.IsHideOther) handle.NWApplication.HideOther(new ModelItemCollection { item });
+				mHidOthers = option.IsHideOther;
 				if (option.IsZoomTo) handle.NWApplication.ZoomTo(item);
 			}
 			handle.UpdateView();
@@ -199,7 +241,8 @@ namespace Zaldevel
 		{
 			CloudworxHandle handle = StaticUtility.GlobalCWorxHnd;
 			if (handle == null) return;
-			if (mChangedItems.Count > 0 && handle.mHighLightOption.IsHideOther) handle.NWApplication.UnHideOther();
+			if (mHidOthers) handle.NWApplication.UnHideOther();
+			mHidOthers = false;
 			foreach (ModelItem item in mChangedItems) handle.NWApplication.ResetItem(item);
 			mChangedItems.Clear();
 			handle.ClearHilightPoints();
@@ -228,6 +271,8 @@ namespace Zaldevel
 			}
 			else if (column == LSTR.Comments)
 				result.Description = value as string ?? "";
+			// the test's counts follow the edit
+			if (SelectedTest != null) mTestGrid.CurrentRow.SetValues(TestRow(SelectedTest));
 		}
 
 		void RefreshTests()
@@ -237,13 +282,18 @@ namespace Zaldevel
 			mTestGrid.Rows.Clear();
 			foreach (ClashTest t in sTests)
 			{
-				int clashes = 0, n = 0, active = 0, reviewed = 0, approved = 0, resolved = 0;
-				t.GetStatus(ref clashes, ref n, ref active, ref reviewed, ref approved, ref resolved);
-				int row = mTestGrid.Rows.Add(t.Name, t.eStatus, clashes, n, active, reviewed, approved, resolved, t.LastRunTime());
+				int row = mTestGrid.Rows.Add(TestRow(t));
 				mTestGrid.Rows[row].Tag = t;
 				if (t == selected) mTestGrid.CurrentCell = mTestGrid.Rows[row].Cells[0];
 			}
 			RefreshResults();
+		}
+
+		static object[] TestRow(ClashTest t)
+		{
+			int clashes = 0, n = 0, active = 0, reviewed = 0, approved = 0, resolved = 0;
+			t.GetStatus(ref clashes, ref n, ref active, ref reviewed, ref approved, ref resolved);
+			return new object[] { t.Name, t.eStatus, clashes, n, active, reviewed, approved, resolved, t.LastRunTime() };
 		}
 
 		void RefreshResults()
