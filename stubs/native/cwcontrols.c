@@ -129,6 +129,25 @@ static int fire(int type, DCB_Data *d)
     return S.cb(type, d);
 }
 
+/* Fires the callback with the first n values of its list set, the rest zero. */
+static int fire_values(int type, const double *v, int n)
+{
+    DCB_Data d;
+    memset(&d, 0, sizeof d);
+    memcpy(d.dlist, v, sizeof(double) * n);
+    return fire(type, &d);
+}
+
+/* Asks the host for the pick tool (3), whose next pick makes a line. */
+static void fire_create_multiline(void)
+{
+    DCB_Data d;
+    int tool = 3;
+    memset(&d, 0, sizeof d);
+    memcpy(&d.dlist[0], &tool, sizeof tool);
+    fire(DCB_CREATE_MULTLINE, &d);
+}
+
 /* Window position (y up) and depth of p; 0 when it lies behind the eye. */
 static int project(const Camera *c, PNT3D p, double *sx, double *sy, double *depth)
 {
@@ -641,19 +660,14 @@ int CwApi_ToolGetLineDraw(int view, int nInput, PNT3D *input, PNT3D *lines, int 
 
 int CwApi_ToolApply(int view)
 {
-    DCB_Data d;
     (void)view;
     if (!S.active) return -1;
     PNT3D c = centre_near(S.lastPick, 0.5);
     printf("[engine] line (%.3f, %.3f, %.3f) - (%.3f, %.3f, %.3f)\n", S.lastPick.x, S.lastPick.y, S.lastPick.z, c.x, c.y, c.z);
     fflush(stdout);
-    memset(&d, 0, sizeof d);
-    d.dlist[0] = c.x; d.dlist[1] = c.y; d.dlist[2] = c.z;
-    fire(DCB_TOOL_PICK_CENTER, &d);
-    memset(&d, 0, sizeof d);
-    int tool = 3; /* the pick tool made the line */
-    memcpy(&d.dlist[0], &tool, sizeof tool);
-    fire(DCB_CREATE_MULTLINE, &d);
+    double centre[3] = {c.x, c.y, c.z};
+    fire_values(DCB_TOOL_PICK_CENTER, centre, 3);
+    fire_create_multiline(); /* the pick tool made the line */
     return 0;
 }
 
@@ -661,12 +675,9 @@ int CwApi_ToolApply(int view)
 
 static void limit_box_event(int type, const Clip *c)
 {
-    DCB_Data d;
-    memset(&d, 0, sizeof d);
     PNT3D far = {c->b.x + c->c.x + c->d.x - 2 * c->a.x, c->b.y + c->c.y + c->d.y - 2 * c->a.y, c->b.z + c->c.z + c->d.z - 2 * c->a.z};
     double v[10] = {c->a.x, c->a.y, c->a.z, far.x, far.y, far.z, 0, 0, 0, 1};
-    memcpy(d.dlist, v, sizeof v);
-    fire(type, &d);
+    fire_values(type, v, 10);
 }
 
 int CwApi_ClipLimitBox(PNT3D *corners)
@@ -776,11 +787,8 @@ int CwApi_TruSpaceOpen(PNT3D *point)
     S.truspaceOpen = S.truspaceVisible = 1;
     printf("[engine] TruSpace open at scanner %d\n", best);
     fflush(stdout);
-    DCB_Data d;
-    memset(&d, 0, sizeof d);
     double v[10] = {S.scanners[best].x, S.scanners[best].y, S.scanners[best].z, point->x, point->y, point->z, 0, 0, 1, 1.0};
-    memcpy(d.dlist, v, sizeof v);
-    fire(DCB_VIEW_CHANGE, &d);
+    fire_values(DCB_VIEW_CHANGE, v, 10);
     return 0;
 }
 
@@ -817,18 +825,13 @@ static int pressed(const char *button, int count, int *index)
     return 1;
 }
 
-/* Pick centre asks the host for the pick tool (3), whose next pick makes a line. */
+/* Pick centre asks the host for the pick tool. */
 int CwApi_LaunchPointInfoDialog(CYPICKPNT *p)
 {
-    int k, tool = 3;
-    DCB_Data d;
+    int k;
     printf("[dialog] PointInfo hasPick=%d point=(%.3f, %.3f, %.3f)\n", p ? p->hasPick : 0, p ? p->point.x : 0, p ? p->point.y : 0, p ? p->point.z : 0);
     fflush(stdout);
-    if (pressed("pickcentre", -1, &k)) {
-        memset(&d, 0, sizeof d);
-        memcpy(&d.dlist[0], &tool, sizeof tool);
-        fire(DCB_CREATE_MULTLINE, &d);
-    }
+    if (pressed("pickcentre", -1, &k)) fire_create_multiline();
     return 0;
 }
 
@@ -836,16 +839,13 @@ int CwApi_LaunchPointInfoDialog(CYPICKPNT *p)
 int CwApi_LaunchClippingDialogEx(int alignView, int editClip)
 {
     int k;
-    DCB_Data d;
     printf("[dialog] ClippingManager alignView=%d editClip=%d clips=%d\n", alignView, editClip, S.nClips);
     fflush(stdout);
     if (alignView && pressed("alignview", S.nClips, &k)) {
         const Clip *c = &S.clips[k];
         PNT3D n = c->kind == CLIP_FENCE ? c->cam.fwd : c->kind == CLIP_BOX ? unit(sub(c->d, c->a)) : c->b;
         double v[6] = {n.x, n.y, n.z, 0, fabs(n.z) < 0.9 ? 0 : 1, fabs(n.z) < 0.9 ? 1 : 0};
-        memset(&d, 0, sizeof d);
-        memcpy(d.dlist, v, sizeof v);
-        fire(DCB_ALIGN_VIEW, &d);
+        fire_values(DCB_ALIGN_VIEW, v, 6);
     }
     return 0;
 }
@@ -864,9 +864,7 @@ int CwApi_LaunchScanWorldExplorerDialog(int alignScanner)
     } else if (alignScanner && pressed("alignscanner", S.nScanners, &k)) {
         scan_fov(k, &d);
         double v[8] = {d.dlist[6], d.dlist[7], d.dlist[8], d.dlist[9], d.dlist[10], d.dlist[11], d.dlist[12], d.dlist[5]};
-        memset(&d, 0, sizeof d);
-        memcpy(d.dlist, v, sizeof v);
-        fire(DCB_ALIGN_TO_SCANNER, &d);
+        fire_values(DCB_ALIGN_TO_SCANNER, v, 8);
     }
     return 0;
 }

@@ -165,8 +165,7 @@ namespace Zaldevel.Tests
             RunTest(pane, doc, 0.01M, "Column");
             DataGridView results = Grid(pane, DockStyle.Fill);
             results.CurrentCell = results.Rows[0].Cells[0];
-            Func<string, CheckBox> option = null;
-            option = text => pane.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).SelectMany(c => c.Controls.OfType<CheckBox>()).First(b => b.Text == text);
+            Func<string, CheckBox> option = text => pane.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).SelectMany(c => c.Controls.OfType<CheckBox>()).First(b => b.Text == text);
             ModelItem column = sModel.RootItem.Children.First();
 
             option(LSTR.HideOthers).Checked = option(LSTR.Transparent).Checked = true;
