@@ -76,13 +76,17 @@ namespace Zaldevel.Tests
             for (int i = 0; i < 24; i += 2)
                 Assert.Equal(1, new[] { 1.0, 2, 3 }.Count(d => Math.Abs((ScanWorldService.LimitBoxLines[i + 1] - ScanWorldService.LimitBoxLines[i]).Length - d) < 1e-9));
 
-            // a box turned a quarter about Z replaces it: its edges run along the turned axes
+            // the engine's box, turned a quarter about Z, is drawn beside the preview: its edges run
+            // along the turned axes
             Quaternion turn = new Quaternion(new Vector3D(0, 0, 1), Math.PI / 2);
             service.OnLimitBoxShow(new Point3D(0, 0, 0), new Point3D(-2, 1, 3), turn, true);
-            Assert.Equal(24, ScanWorldService.LimitBoxLines.Count);
+            Assert.Equal(48, ScanWorldService.LimitBoxLines.Count);
             Assert.Contains(ScanWorldService.LimitBoxLines, p => p.DistanceTo(new Point3D(-2, 0, 0)) < 1e-9);
 
+            // the engine's hide-all leaves the preview, which only the tool hides
             service.OnLimitBoxHideAll();
+            Assert.Equal(24, ScanWorldService.LimitBoxLines.Count);
+            service.OnLimitBoxShow(new PNT3D(0, 0, 0), new PNT3D(0, 0, 0), false);
             Assert.Empty(ScanWorldService.LimitBoxLines);
         }
 

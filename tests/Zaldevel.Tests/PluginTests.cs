@@ -101,7 +101,10 @@ namespace Zaldevel.Tests
             // the third click gives the height: the top of the column
             Click(5.3, 5);
             Assert.Equal(81 + 84, Host.Drawn().Count);
+            // the applied box stays drawn after the tool has hidden its preview
+            Assert.Equal(24, ScanWorldService.LimitBoxLines.Count);
             h.ResetClipping();
+            Assert.Empty(ScanWorldService.LimitBoxLines);
         }
 
         [Fact]
