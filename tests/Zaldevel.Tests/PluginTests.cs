@@ -138,6 +138,9 @@ namespace Zaldevel.Tests
         public void PickToolOpensThePointInfoOfThePickedPoint()
         {
             Start();
+            // a pick tool the host has just made holds no pick
+            Run("SmartPickView");
+            Assert.False(((NavisDockPanePlugin.Navisworks_API.CMouseCommand)Autodesk.Navisworks.Api.Application.ActiveDocument.Tool.CustomTool).HasPoint());
             Run("PointInfo");
             Assert.Equal("PickingTool.ADSK", Autodesk.Navisworks.Api.Application.ActiveDocument.Tool.CustomToolPluginId);
             string printed = Host.NativeOutput(() => Click(5, 5));

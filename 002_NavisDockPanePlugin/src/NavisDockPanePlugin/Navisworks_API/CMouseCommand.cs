@@ -18,6 +18,8 @@ namespace NavisDockPanePlugin.Navisworks_API {
         public CMouseCommand()
         {
             mApeature = 5 ;
+            mLastX = -1;
+            mLastY = -1;
         }
 
         public override bool MouseDown(Autodesk.Navisworks.Api.View view, KeyModifiers modifiers, ushort button, int x, int y, double timeOffset)

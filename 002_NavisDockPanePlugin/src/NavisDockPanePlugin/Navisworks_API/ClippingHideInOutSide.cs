@@ -25,6 +25,8 @@ namespace NavisDockPanePlugin.Navisworks_API
         {
             mLastX = -1;
             mLastY = -1;
+            mMoveX = -1;
+            mMoveY = -1;
         }
 
         public override bool MouseDown(Autodesk.Navisworks.Api.View view, KeyModifiers modifiers, ushort button, int x, int y, double timeOffset)
@@ -70,8 +72,7 @@ namespace NavisDockPanePlugin.Navisworks_API
         {
             if ((CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDE_OUTSIDE) || (CloudworxBridge.mHandle.CurrentMouseTool == Zaldevel.MouseToolFlag.HIDE_INSIDE))
             {
-                // mMoveX is set only from the constructor onward through Reset or a first click.
-                // Before the first Reset it still holds 0, not -1.
+                // mMoveX is -1 until the first click anchors the rectangle.
                 if (mMoveX != -1)
                 {
                     // Taking min and max normalises the corners, so dragging in any direction
