@@ -94,6 +94,22 @@ namespace Zaldevel.Tests
         }
 
         [Fact]
+        public void FreeRotationTurnsTheViewAndAClickInPlaceLeavesIt()
+        {
+            CwViewportCamera camera = RotatedCamera(false);
+            Vector3D view = camera.ViewDir;
+            camera.RotateAroundEye(new Vector2D(400, 300), new Vector2D(500, 300), Vector3D.ZAxis, false);
+            Assert.True(camera.ViewDir.Dot(view) < 0.99, camera.ViewDir.ToString());
+            Point3D origin = camera.Origin;
+            Vector3D turned = camera.ViewDir;
+            // (0, 42) maps to a unit vector whose dot with itself rounds past 1
+            camera.RotateAroundEye(new Vector2D(0, 42), new Vector2D(0, 42), Vector3D.ZAxis, false);
+            camera.RotateAroundTarget(new Vector2D(0, 42), new Vector2D(0, 42), Vector3D.ZAxis, false);
+            Near(origin, camera.Origin);
+            Assert.True(camera.ViewDir.Dot(turned) > 1 - 1e-9, camera.ViewDir.ToString());
+        }
+
+        [Fact]
         public void ClosestDistanceOnTriangleByRegion()
         {
             Point3D a = new Point3D(0, 0, 0), b = new Point3D(4, 0, 0), c = new Point3D(0, 4, 0);
@@ -102,6 +118,7 @@ namespace Zaldevel.Tests
             Assert.Equal(Math.Sqrt(2), MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(3, 3, 0)), 9); // edge bc
             Assert.Equal(5, MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(-3, -4, 0)), 9); // vertex a
             Assert.Equal(5, MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(7, -4, 0)), 9);  // vertex b
+            Assert.Equal(Math.Sqrt(5), MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(6, -1, 0)), 9); // vertex b, past edge bc
             Assert.Equal(Math.Sqrt(2), MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(-1, 5, 0)), 9); // vertex c
         }
     }

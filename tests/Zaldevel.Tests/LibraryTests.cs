@@ -44,6 +44,11 @@ namespace Zaldevel.Tests
             {
                 Assert.Equal(5, NavisworksApplication.FromCad(5000), 9);
                 Assert.Equal(5000, NavisworksApplication.ToCad(5), 9);
+                // points added to a highlight are converted once
+                Host.Handle.AddRangeHilightPoint(new[] { new Point3D(1, 2, 3) });
+                Host.Handle.AddRangeHilightPoint(new[] { new Point3D(4, 5, 6) });
+                Assert.Equal(new[] { 1000.0, 4000 }, Host.Handle.HilitPoints.Select(p => p.X));
+                Host.Handle.ClearHilightPoints();
             }
             finally { doc.Units = Units.Meters; }
 
@@ -111,12 +116,28 @@ namespace Zaldevel.Tests
         }
 
         [Fact]
+        public void NativeStringListsKeepCharactersFromU8000Up()
+        {
+            string text = "스캔 1\0B\0\0";
+            IntPtr ptr = Marshal.StringToHGlobalUni(text);
+            try
+            {
+                Assert.Equal(new[] { "스캔 1", "B" }, CwUtil.IntPtrToStringArray(ptr));
+                string[] names = new string[2];
+                Assert.Equal(2, CwUtil.IntPtrToStringArray(ptr, names));
+                Assert.Equal("스캔 1", names[0]);
+            }
+            finally { Marshal.FreeHGlobal(ptr); }
+        }
+
+        [Fact]
         public void MeshTellsInsideFromOutsideOfAClosedBox()
         {
             Host.Handle.ToString();
             string obj = Path.GetTempFileName() + ".obj";
             File.WriteAllText(obj, "o Box\nv 0 0 0\nv 2 0 0\nv 2 2 0\nv 0 2 0\nv 0 0 2\nv 2 0 2\nv 2 2 2\nv 0 2 2\n" +
-                "f 1 3 2\nf 1 4 3\nf 5 6 7\nf 5 7 8\nf 1 2 6\nf 1 6 5\nf 2 3 7\nf 2 7 6\nf 3 4 8\nf 3 8 7\nf 4 1 5\nf 4 5 8\n");
+                "f 1 3 2\nf 1 4 3\nf 5 6 7\nf 5 7 8\nf 1 2 6\nf 1 6 5\nf 2 3 7\nf 2 7 6\nf 3 4 8\nf 3 8 7\nf 4 1 5\nf 4 5 8\n" +
+                "o Tri\nv 1 23 4\nv 12 3 4\nv 0 0 4\nf 9 10 11\n");
             Document doc = Autodesk.Navisworks.Api.Application.ActiveDocument;
             doc.MergeFile(obj);
             Model model = doc.Models.Last();
@@ -128,6 +149,8 @@ namespace Zaldevel.Tests
                 Assert.False(mesh.IsInSide(new Point3D(3, 1, 1), 0.01));
                 Assert.False(mesh.IsInSide(new Point3D(2.05, 1.2, 0.7), 0.01));
                 Assert.True(mesh.IsInSide(new Point3D(2.05, 1.2, 0.7), 0.1));
+                // vertices whose coordinate texts join alike stay apart
+                Assert.True(new Mesh(model.RootItem.Children.Last(), null).IsInSide(new Point3D(12, 3, 4), 0.01));
                 Assert.True(Mesh.RayIntersectsTriangle(new Point3D(-1, 0.5, 0.5), Vector3D.XAxis, new Point3D(0, 0, 0), new Point3D(0, 2, 0), new Point3D(0, 0, 2)));
                 Assert.False(Mesh.RayIntersectsTriangle(new Point3D(1, 0.5, 0.5), Vector3D.XAxis, new Point3D(0, 0, 0), new Point3D(0, 2, 0), new Point3D(0, 0, 2)));
                 Assert.False(Mesh.RayIntersectsTriangle(new Point3D(-1, 0.5, 0.5), Vector3D.YAxis, new Point3D(0, 0, 0), new Point3D(0, 2, 0), new Point3D(0, 0, 2)));

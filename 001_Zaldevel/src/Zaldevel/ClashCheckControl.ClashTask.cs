@@ -289,8 +289,8 @@ namespace Zaldevel
 				return 1;
 			else
 			{
-				// A result with no object id sorts before any other result.
-				if (ClashedObjId == null) return -1;
+				// A result with no object id sorts before any result that has one.
+				if (ClashedObjId == null) return comparePart.ClashedObjId == null ? 0 : -1;
 				return ClashedObjId.CompareTo(comparePart.ClashedObjId);
 			}
 		}
@@ -362,11 +362,14 @@ namespace Zaldevel
 		{
 			try
 			{
-				// Exceptions are swallowed so one failing task does not stop the worker thread.
+				// Exceptions are kept as the test's error so one failing task does not stop the
+				// worker thread, and the task still counts as done.
 				mpRun.RunAlgorithm(buffer, Updater);
 			}
-			catch (System.Exception)
+			catch (System.Exception e)
 			{
+				buffer.ClashData.SetLastError(e.Message);
+				buffer.Done();
 			}
 		}
 	}

@@ -442,7 +442,7 @@ namespace Zaldevel
             ActiveViewport.HasFarClip = hasFarClip;
             ActiveViewport.NearClip = nearClip;
             ActiveViewport.FarClip = farClip;
-            ActiveViewport.HasFarClip = hasNearClip;
+            ActiveViewport.HasNearClip = hasNearClip;
             ActiveViewport.IsOrtho = isOrthographic;
             double fov, focalLength, imageWidth, imageHeight;
             // An orthographic view has no angle, so a fixed 45° is used with a focal length that
@@ -878,7 +878,7 @@ namespace Zaldevel
             if (partPath.Length == 0)
                 partPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 
-            string randomPathName = System.IO.Path.GetTempFileName();
+            string randomPathName = System.IO.Path.GetRandomFileName();
             string jetPartName = System.IO.Path.GetFileNameWithoutExtension(randomPathName);
             // The temp-file name is used only when the point source gives no name.
             if (!string.IsNullOrEmpty(sourceName))
@@ -1385,6 +1385,7 @@ namespace Zaldevel
             corners[3] = new PNT3D(min.x, min.y, max.z);
 
             IList<Point3D> list = QueryPointsByBox(corners, maxPointCount);
+            if (list == null) return null;
             List<PNT3D> pnts = new List<PNT3D>();
 
             for (int i = 0; i < list.Count; i++)
@@ -2204,13 +2205,13 @@ namespace Zaldevel
 
         public void AddRangeHilightPoint(IList<Point3D> arrayPt)
         {
-            // The flat buffer is rebuilt from the whole list on every call, not only from the new
-            // points. Each entry is copied into the buffer before ToCad rewrites that list entry.
-            // So the buffer holds the values as they stood in the list, and HilitPoints exposes
-            // the converted ones.
+            // The flat buffer keeps the earlier points and grows by the new ones. Each new entry is
+            // copied into the buffer before ToCad rewrites that list entry. So the buffer holds
+            // the values as they were given, and HilitPoints exposes the converted ones.
+            int start = _HilighttPoints.Count;
             _HilighttPoints.AddRange(arrayPt);
-            mHilightPoints = new double[_HilighttPoints.Count * 3];
-            for (int i = 0; i < _HilighttPoints.Count; i++)
+            Array.Resize(ref mHilightPoints, _HilighttPoints.Count * 3);
+            for (int i = start; i < _HilighttPoints.Count; i++)
             {
                 mHilightPoints[i * 3] = _HilighttPoints[i].X;
                 mHilightPoints[i * 3 + 1] = _HilighttPoints[i].Y;

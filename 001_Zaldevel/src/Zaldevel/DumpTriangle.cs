@@ -68,10 +68,9 @@ namespace Zaldevel
              NavisworksApplication.FromCad(ref p);
 
             int idx = 0;
-            // The key joins the text of the coordinates with no separator. Distinct points whose
-            // digits join to the same text share one index, and vertices that differ only by
-            // rounding stay separate.
-            string comb_key = p.X.ToString() + p.Y.ToString() + p.Z.ToString();
+            // The key joins the text of the coordinates with a separator, so distinct points never
+            // share one index, and vertices that differ only by rounding stay separate.
+            string comb_key = p.X.ToString() + ";" + p.Y.ToString() + ";" + p.Z.ToString();
             if (!mMapping4PointIdx.TryGetValue(comb_key, out idx))
             {
                 idx = Points.Count;

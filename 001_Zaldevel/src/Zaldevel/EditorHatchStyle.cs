@@ -58,6 +58,7 @@ namespace Zaldevel
                     // Blocks until the drop-down closes; the control's last style is returned.
                     iwfes.DropDownControl(comp);
                     value = comp.HatchStyle;
+                    comp.Dispose();
                 }
             }
             // Without a context, instance or editor service the value comes back unchanged.
@@ -77,7 +78,8 @@ namespace Zaldevel
             format.LineAlignment = StringAlignment.Center;
          
 
-            e.Graphics.FillRectangle(new HatchBrush((HatchStyle)e.Value, Color.Black, Color.White), e.Bounds);
+            using (HatchBrush brush = new HatchBrush((HatchStyle)e.Value, Color.Black, Color.White))
+                e.Graphics.FillRectangle(brush, e.Bounds);
             e.Graphics.Restore(currentState);
             base.PaintValue(e);
         }

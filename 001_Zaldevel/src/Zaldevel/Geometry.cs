@@ -124,7 +124,8 @@ namespace Zaldevel
                 }
             }
            
-            minBox = TransformBox(localBox);
+            // Triangles collected with IsTransform are already in world space.
+            minBox = IsTransform ? localBox : TransformBox(localBox);
             return minBox;
         }
 

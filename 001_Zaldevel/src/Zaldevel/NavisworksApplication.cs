@@ -382,9 +382,9 @@ namespace Zaldevel
             {
                 c1.Add(mBufferChangedItem[i]);
             }
-            // Applies 1.0 to every buffered item, then empties the buffer, so a second call does
-            // nothing until MakeTransparent runs again.
-            Autodesk.Navisworks.Api.Application.ActiveDocument.Models.OverridePermanentTransparency(c1, 1.0); // 트랜스패런트 리셋시키기.
+            // Applies 0.0, which is opaque, to every buffered item, then empties the buffer, so a
+            // second call does nothing until MakeTransparent runs again.
+            Autodesk.Navisworks.Api.Application.ActiveDocument.Models.OverridePermanentTransparency(c1, 0.0); // 트랜스패런트 리셋시키기.
             mBufferChangedItem.Clear();
         }
 

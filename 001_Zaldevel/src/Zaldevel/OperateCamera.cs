@@ -300,17 +300,17 @@ namespace Zaldevel
             }
             else
             {
-                var fromVec = UnifiedMapping(from);
-                var toVec = UnifiedMapping(to);
-                // Free trackball rotation. Identical from and to give a zero cross product, so the
-                // axis and angle are undefined.
+                var fromVec = TrackballMapping(from);
+                var toVec = TrackballMapping(to);
+                // Free trackball rotation. Identical from and to give a zero cross product and a
+                // zero angle, so the camera does not turn.
                 var dragDir = toVec.Cross(fromVec);
                 var rotAxis = dragDir.UnitVector();
                 // compute the angle between from and to
                 var rotDir = toVec;
                 rotDir = rotDir.UnitVector();
-                // Rounding can push the dot product past 1, and Acos then returns NaN.
-                var angle = Math.Acos(rotDir.Dot(fromVec.UnitVector()));
+                // Rounding can push the dot product past 1, so it is capped before Acos.
+                var angle = Math.Acos(Math.Min(1.0, rotDir.Dot(fromVec.UnitVector())));
                 var dragQuater = new Quaternion(rotAxis, angle);
                 var curRotation = CameraRotation;
                 CameraRotation = curRotation * dragQuater;
@@ -366,7 +366,7 @@ namespace Zaldevel
                 // compute the angle between from and to
                 var rotDir = toVec;
                 rotDir = rotDir.UnitVector();
-                var angle = Math.Acos(rotDir.Dot(fromVec.UnitVector()));
+                var angle = Math.Acos(Math.Min(1.0, rotDir.Dot(fromVec.UnitVector())));
                 var dragQuater = new Quaternion(rotAxis, angle);
                 var curRotation = CameraRotation;
                 var target = Target;
@@ -473,10 +473,10 @@ namespace Zaldevel
             {
                 if (_FocalLength < 0.001)
                 {
-                    _FocalLength = 0.001;
-                    // The focal length is written directly, then Origin is recomputed so Target
-                    // stays at the previous point.
+                    // Origin is recomputed from the current Target before the focal length is
+                    // written directly, so Target stays at the previous point.
                     Origin = Target - 0.001 * ViewDir;
+                    _FocalLength = 0.001;
                 }
             }
         }
@@ -827,7 +827,7 @@ namespace Zaldevel
                     }
                     else
                     {
-                        s = Clamp(-e / c, 0, 1);
+                        s = Clamp(-d / a, 0, 1);
                         t = 0;
                     }
                 }

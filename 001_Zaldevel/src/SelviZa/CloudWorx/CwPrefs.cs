@@ -11,6 +11,7 @@ namespace SelviZa.CloudWorx
 	{
 		//IAPI bool CwPrefs_GetValueAsBool(  const char *value );
 		[DllImport("CwControls.2022.dll", EntryPoint = "CwPrefs_GetValueAsBool", CharSet = CharSet.Ansi)]
+		[return: MarshalAs(UnmanagedType.I1)]
 		public static extern bool GetValueAsBool(
 			string value
 		);
@@ -87,7 +88,7 @@ namespace SelviZa.CloudWorx
 		[DllImport("CwControls.2022.dll", EntryPoint = "CwPrefs_SetValueAsString", CharSet = CharSet.Ansi)]
 		public static extern int SetValueAsString(
 			string name,
-			[MarshalAs(UnmanagedType.LPWStr)] string value
+			[MarshalAs(UnmanagedType.LPStr)] string value
 		);
 
 		//IAPI int CwPrefs_SetValueAsPoint3D(const char *name, PNT3D *value);
@@ -110,10 +111,10 @@ namespace SelviZa.CloudWorx
 		{
 			// The pointer refers to native-owned memory, and this method never frees it.
 			var i = GetValueAsString_(value);
-			// The buffer is read as a null-terminated sequence of char (two bytes each), starting
-			// at the returned address.
-			var b = (char*)i.ToPointer();
-			// The string constructor copies up to the first null char, so the result stays valid
+			// The buffer is read as a null-terminated sequence of ANSI bytes, starting at the
+			// returned address.
+			var b = (sbyte*)i.ToPointer();
+			// The string constructor copies up to the first null byte, so the result stays valid
 			// after the native buffer changes.
 			return new string(b); // return a clone
 		}

@@ -315,7 +315,7 @@ namespace SelviZa.CloudWorx
              StringBuilder sb = new StringBuilder(128);
              while (p[i] != 0)
              {
-                sb.Append(System.Convert.ToChar(p[i]));
+                sb.Append((char)p[i]);
                 i++;
              }
              i++;
@@ -340,7 +340,7 @@ namespace SelviZa.CloudWorx
              StringBuilder sb = new StringBuilder(128);
              while (p[i] != 0)
              {
-                sb.Append(System.Convert.ToChar(p[i]));
+                sb.Append((char)p[i]);
                 i++;
              }
              i++;
