@@ -36,7 +36,7 @@ internal class CloudWorxRibbon : CommandHandlerPlugin
         ["Database"] = h => h.ShowCycloneDB(),
         ["ChangeServer"] = h => h.ChangeJetServer(),
         ["SmartPickView"] = h => h.ShowSmartPickView(),
-        ["PointInfo"] = h => h.ShowPointInforForm(),
+        ["PointInfo"] = h => h.ShowPointInfoForm(),
         ["About"] = h => h.LaunchAboutDialog(),
         ["DefectReport"] = h => h.DefectReport(),
         ["Help"] = h => h.CwHelp(),

@@ -40,7 +40,7 @@ typedef int (*DocumentCallback)(int cbType, DCB_Data *data);
 
 enum { DCB_SCENE_CHANGE = 0, DCB_VARIABLE_CHG = 1, DCB_ALIGN_VIEW = 2, DCB_TOOL_PICK_CENTER = 4, DCB_VIEW_CHANGE = 6,
        DCB_CLIPPING_CHANGE = 7, DCB_ALIGN_TO_SCANNER = 8, DCB_HIDE_SCAN = 9, DCB_ADD_SCAN_FOV = 10, DCB_REMOVE_ALL_SCANS = 11, DCB_LIMIT_BOX_SHOW = 17,
-       DCB_LIMIT_BOX_HIDE = 18, DCB_LIMIT_BOX_HIDE_ALL = 19, DCB_CONTENT_CHANGE = 32, DCB_CREATE_MULTLINE = 49 };
+       DCB_LIMIT_BOX_HIDE = 18, DCB_LIMIT_BOX_HIDE_ALL = 19, DCB_CONTENT_CHANGE = 32, DCB_CREATE_MULTILINE = 49 };
 enum { CLIP_BOX, CLIP_FENCE, CLIP_SLICE, CLIP_SECTION };
 #define MAX_CLIPS 32
 #define MAX_SCANNERS 16
@@ -145,7 +145,7 @@ static void fire_create_multiline(void)
     int tool = 3;
     memset(&d, 0, sizeof d);
     memcpy(&d.dlist[0], &tool, sizeof tool);
-    fire(DCB_CREATE_MULTLINE, &d);
+    fire(DCB_CREATE_MULTILINE, &d);
 }
 
 /* Window position (y up) and depth of p; 0 when it lies behind the eye. */

@@ -113,13 +113,13 @@ namespace Zaldevel.Tests
         public void ClosestDistanceOnTriangleByRegion()
         {
             Point3D a = new Point3D(0, 0, 0), b = new Point3D(4, 0, 0), c = new Point3D(0, 4, 0);
-            Assert.Equal(3, MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(1, 1, 3)), 9);   // face
-            Assert.Equal(5, MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(2, -3, 4)), 9);  // edge ab
-            Assert.Equal(Math.Sqrt(2), MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(3, 3, 0)), 9); // edge bc
-            Assert.Equal(5, MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(-3, -4, 0)), 9); // vertex a
-            Assert.Equal(5, MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(7, -4, 0)), 9);  // vertex b
-            Assert.Equal(Math.Sqrt(5), MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(6, -1, 0)), 9); // vertex b, past edge bc
-            Assert.Equal(Math.Sqrt(2), MathTools.ClosesDistOnTriangle(a, b, c, new Point3D(-1, 5, 0)), 9); // vertex c
+            Assert.Equal(3, MathTools.ClosestDistOnTriangle(a, b, c, new Point3D(1, 1, 3)), 9);   // face
+            Assert.Equal(5, MathTools.ClosestDistOnTriangle(a, b, c, new Point3D(2, -3, 4)), 9);  // edge ab
+            Assert.Equal(Math.Sqrt(2), MathTools.ClosestDistOnTriangle(a, b, c, new Point3D(3, 3, 0)), 9); // edge bc
+            Assert.Equal(5, MathTools.ClosestDistOnTriangle(a, b, c, new Point3D(-3, -4, 0)), 9); // vertex a
+            Assert.Equal(5, MathTools.ClosestDistOnTriangle(a, b, c, new Point3D(7, -4, 0)), 9);  // vertex b
+            Assert.Equal(Math.Sqrt(5), MathTools.ClosestDistOnTriangle(a, b, c, new Point3D(6, -1, 0)), 9); // vertex b, past edge bc
+            Assert.Equal(Math.Sqrt(2), MathTools.ClosestDistOnTriangle(a, b, c, new Point3D(-1, 5, 0)), 9); // vertex c
         }
     }
 }

@@ -72,8 +72,8 @@ namespace Zaldevel.Tests
             pane.Controls.OfType<FlowLayoutPanel>().First().Controls.OfType<NumericUpDown>().First().Value = threshold;
             Press(pane, LSTR.AddTest);
             Press(pane, LSTR.Run);
-            for (int i = 0; i < 500 && pane.IsRuning(); i++) Thread.Sleep(10);
-            Assert.False(pane.IsRuning());
+            for (int i = 0; i < 500 && pane.IsRunning(); i++) Thread.Sleep(10);
+            Assert.False(pane.IsRunning());
             // the worker hands the refresh of the grids to the pane's thread
             System.Windows.Forms.Application.DoEvents();
             return ClashCheckControl.ExportText().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();

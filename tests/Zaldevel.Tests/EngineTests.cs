@@ -42,7 +42,7 @@ namespace Zaldevel.Tests
             Assert.Equal(672, Host.Drawn().Count);
 
             // section: the side the normal points to is hidden
-            h.AppyClippingByHalfSpace(new PNT3D(0, 0, 0.25), new PNT3D(0, 0, 1));
+            h.ApplyClippingByHalfSpace(new PNT3D(0, 0, 0.25), new PNT3D(0, 0, 1));
             Assert.Equal(441 + 21 + 12, Host.Drawn().Count);
             h.ResetClipping();
 

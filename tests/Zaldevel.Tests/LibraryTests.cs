@@ -19,7 +19,7 @@ namespace Zaldevel.Tests
             CloudworxHandle h = Host.ImportDemo();
             Document doc = Autodesk.Navisworks.Api.Application.ActiveDocument;
             // a host save also saves the point project
-            h.AppyClippingByHalfSpace(new PNT3D(0, 0, 1), new PNT3D(0, 0, 1));
+            h.ApplyClippingByHalfSpace(new PNT3D(0, 0, 1), new PNT3D(0, 0, 1));
             Assert.NotEqual(0, CwApi.ContentChanged());
             doc.SaveFile(Path.GetTempFileName());
             Assert.Equal(0, CwApi.ContentChanged());

@@ -228,7 +228,7 @@ namespace Zaldevel
 		public IList<SelviZa.LinearAlgebra.Point3D> Points;
 		public ClashResultStatus eStatus;
 		public DateTime Found;
-		public string AprrovedBy;
+		public string ApprovedBy;
 		public DateTime Approved;
 		public string Description;
 		public string Assigned;
@@ -331,8 +331,8 @@ namespace Zaldevel
 			ClashResultStatus eClashStatus = (ModelItem == null  || ModelItem.IsDisposed) ? ClashResultStatus.Missing : eStatus;
 			str = str + "\t" + eClashStatus.ToString();
 			str = str + "\t" + Found.ToString();
-			if (AprrovedBy != null)
-				str = str + "\t" + AprrovedBy;
+			if (ApprovedBy != null)
+				str = str + "\t" + ApprovedBy;
 			else
 				str += "\t";
 			// The approval time is written only for approved results, leaving the column empty
@@ -497,9 +497,9 @@ namespace Zaldevel
 	class AutoBusyFlag : IDisposable
 	{
 		ClashCheckControl _ClashCheckControl;
-		public AutoBusyFlag(ClashCheckControl buy)
+		public AutoBusyFlag(ClashCheckControl control)
 		{
-			_ClashCheckControl = buy;
+			_ClashCheckControl = control;
 			_ClashCheckControl.Cursor = Cursors.WaitCursor;
 		}
 

@@ -208,7 +208,7 @@ namespace Zaldevel
 
 		public bool IsCancel() => mCancel;
 
-		public bool IsRuning() => mProcessor.IsBusy;
+		public bool IsRunning() => mProcessor.IsBusy;
 
 		/// <summary>
 		/// Highlights the chosen result's points and applies the display options to its item.
@@ -266,7 +266,7 @@ namespace Zaldevel
 				if (result.eStatus == ClashResultStatus.Approved)
 				{
 					result.Approved = DateTime.Now;
-					result.AprrovedBy = Environment.UserName;
+					result.ApprovedBy = Environment.UserName;
 				}
 			}
 			else if (column == LSTR.Comments)
@@ -372,7 +372,7 @@ namespace Zaldevel
 				{
 					ModelItemObjectId id = r.ClashedObjId;
 					string points = string.Join(";", (r.Points ?? new List<Point3D>()).Select(p => Num(p.X) + "," + Num(p.Y) + "," + Num(p.Z)));
-					lines.Add(string.Join("\t", "result", Escape(r.Name), r.eStatus, r.Found.Ticks, Escape(r.AprrovedBy), r.Approved.Ticks,
+					lines.Add(string.Join("\t", "result", Escape(r.Name), r.eStatus, r.Found.Ticks, Escape(r.ApprovedBy), r.Approved.Ticks,
 						Escape(r.Description), Escape(id?.FileName), id?.ObjectIndex ?? -1, Escape(id?.Name), points));
 				}
 			}
@@ -415,7 +415,7 @@ namespace Zaldevel
 							.Select(v => new Point3D(v[0], v[1], v[2])).ToList();
 						ClashCheckResult r = new ClashCheckResult(id == null ? null : FromObjectId(id), points)
 						{
-							Name = f[1], Found = new DateTime(long.Parse(f[3])), AprrovedBy = f[4].Length > 0 ? f[4] : null,
+							Name = f[1], Found = new DateTime(long.Parse(f[3])), ApprovedBy = f[4].Length > 0 ? f[4] : null,
 							Approved = new DateTime(long.Parse(f[5])), Description = f[6], ClashedObjId = id
 						};
 						r.eStatus = (ClashResultStatus)Enum.Parse(typeof(ClashResultStatus), f[2]);

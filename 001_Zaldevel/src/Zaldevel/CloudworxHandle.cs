@@ -67,7 +67,7 @@ namespace Zaldevel
         const int DCB_LIMIT_BOX_HIDE = 18;
         const int DCB_LIMIT_BOX_HIDE_ALL = 19;
         const int DCB_CONTENT_CHANGE = 32;
-        const int DCB_CREATE_MULTLINE = 49;
+        const int DCB_CREATE_MULTILINE = 49;
 
         public NavisworksApplication NWApplication;
         public CwViewportCamera ActiveViewport;
@@ -83,7 +83,7 @@ namespace Zaldevel
         private int _mIdleLogging;
         private CYPICKPNT mPickRec;
         public HighLightOption mHighLightOption;
-        private readonly List<Point3D> _HilighttPoints = new List<Point3D>();
+        private readonly List<Point3D> _HilitPoints = new List<Point3D>();
         private double[] mHilightPoints;
 
         public CloudworxHandle()
@@ -111,7 +111,7 @@ namespace Zaldevel
         {
             get
             {
-                return _HilighttPoints;
+                return _HilitPoints;
             }
         }
 
@@ -130,7 +130,7 @@ namespace Zaldevel
                 {
                     // Returns false only when points are pickable and the host is in select or
                     // measure mode. Every other case disables the pick.
-                    if (NWApplication.IsSelectMode || NWApplication.IsMearsureMode)
+                    if (NWApplication.IsSelectMode || NWApplication.IsMeasureMode)
                     {
                         return false;
                     }
@@ -145,7 +145,7 @@ namespace Zaldevel
         {
             get
             {
-                return NWApplication.IsMearsureMode;
+                return NWApplication.IsMeasureMode;
             }
         }
 
@@ -522,7 +522,7 @@ namespace Zaldevel
             updView.bmpFormat = 2;
         }
        
-        public double GetImageSizeHight(Viewpoint v)
+        public double GetImageSizeHeight(Viewpoint v)
         {
             try
             {
@@ -1083,8 +1083,7 @@ namespace Zaldevel
             {
                 ///Update the unit scale after update the model space unit.
                 SaveTempFile();
-                // Reads the static field that SaveTempFile has just set through SaveProject.
-                string _LastProjectFile = CloudworxHandle._LastProjectFile;
+                // SaveTempFile has just set _LastProjectFile through SaveProject.
                 NWApplication.OpenModel(_LastProjectFile);
                 PostOpenProject();
             }
@@ -1149,7 +1148,7 @@ namespace Zaldevel
             }
         }
 
-        public void ShowPointInforForm()
+        public void ShowPointInfoForm()
         {
             if (CwApi.ViewIsActive() != 0)
             {
@@ -1313,7 +1312,7 @@ namespace Zaldevel
                 // of a list.
                 lock (locker)
                 {
-                    CwApi.SelectByLimitBox(corners, true, (int)maxPointCount, out numPts, out pVertices);
+                    CwApi.SelectByLimitBox(corners, true, maxPointCount, out numPts, out pVertices);
                 }
             }
             catch
@@ -1423,7 +1422,7 @@ namespace Zaldevel
             UpdateView();
         }
 
-        public void ApplyClippingByRectangle(int x1, int y1, int x2, int y2, bool isHideOuside)
+        public void ApplyClippingByRectangle(int x1, int y1, int x2, int y2, bool hideInside)
         {
             int viewportId = NWApplication.ActiveViewportId;
             int[] pCorners = new int[4];
@@ -1431,9 +1430,9 @@ namespace Zaldevel
             pCorners[1] = y1;
             pCorners[2] = x2;
             pCorners[3] = y2;
-            // The corners are given as x1, y1, x2, y2 in screen pixels. isHideOuside selects mode
+            // The corners are given as x1, y1, x2, y2 in screen pixels. hideInside selects mode
             // 0, otherwise mode 1.
-            CwApi.ClipFence(viewportId, (isHideOuside) ? 0 : 1, 1, 2, pCorners);
+            CwApi.ClipFence(viewportId, (hideInside) ? 0 : 1, 1, 2, pCorners);
             NWApplication.UpdateView();
         }
 
@@ -1476,9 +1475,9 @@ namespace Zaldevel
             }
         }
 
-        public void MoveActiveSlice(bool IsForWard)
+        public void MoveActiveSlice(bool isForward)
         {
-            CwApi.ClipSliceForward((IsForWard == true) ? 1 : 0);
+            CwApi.ClipSliceForward((isForward == true) ? 1 : 0);
             NWApplication.UpdateView();
         }
 
@@ -1488,7 +1487,7 @@ namespace Zaldevel
             NWApplication.UpdateView();
         }
 
-        public void AppyClippingByHalfSpace(PNT3D origin, PNT3D normal)
+        public void ApplyClippingByHalfSpace(PNT3D origin, PNT3D normal)
         {
             CwApi.ClipSection(ref origin, ref normal);
             NWApplication.UpdateView();
@@ -1547,7 +1546,7 @@ namespace Zaldevel
                 if (view != null && view.Projection == ViewpointProjection.Perspective)
                 {
                     view.Projection = ViewpointProjection.Orthographic;
-                    view.HeightField = StaticUtility.GlobalCWorxHnd.GetImageSizeHight(view);
+                    view.HeightField = StaticUtility.GlobalCWorxHnd.GetImageSizeHeight(view);
                     StaticUtility.GlobalCWorxHnd.SetView(view);
                 }
             }
@@ -1724,7 +1723,7 @@ namespace Zaldevel
                         totalPointDraw += numPoint;
                         if (numPoint > 0)
                         {
-                            DrawDPoints(drawPointsInterface, (int)numPoint, pVertices, pColors);
+                            DrawDPoints(drawPointsInterface, numPoint, pVertices, pColors);
                         }
                         else
                         {
@@ -1835,7 +1834,7 @@ namespace Zaldevel
             }
         }
 
-        public void SetPointsVisbile(bool bVisible)
+        public void SetPointsVisible(bool bVisible)
         {
             if (CwApi.ViewIsActive() != 0)
             {
@@ -2072,7 +2071,7 @@ namespace Zaldevel
                         UpdateView();
                         return 0;
                     }
-                case DCB_CREATE_MULTLINE:
+                case DCB_CREATE_MULTILINE:
                     // Only records the tool id, on the current handle like the other branches. The
                     // actual work runs later in its Application_Idle, outside the native callback.
                     return StaticUtility.GlobalCWorxHnd.DoCreateMultiLine(ref cbData);
@@ -2081,7 +2080,7 @@ namespace Zaldevel
         }
 
         /// <summary>
-        /// This function calculate the smaller viewport region as per mouse postion
+        /// This function calculate the smaller viewport region as per mouse position
         /// </summary>
         /// <param name="pick"></param>
         /// <returns></returns>
@@ -2208,24 +2207,24 @@ namespace Zaldevel
             // The flat buffer keeps the earlier points and grows by the new ones. Each new entry is
             // copied into the buffer before ToCad rewrites that list entry. So the buffer holds
             // the values as they were given, and HilitPoints exposes the converted ones.
-            int start = _HilighttPoints.Count;
-            _HilighttPoints.AddRange(arrayPt);
-            Array.Resize(ref mHilightPoints, _HilighttPoints.Count * 3);
-            for (int i = start; i < _HilighttPoints.Count; i++)
+            int start = _HilitPoints.Count;
+            _HilitPoints.AddRange(arrayPt);
+            Array.Resize(ref mHilightPoints, _HilitPoints.Count * 3);
+            for (int i = start; i < _HilitPoints.Count; i++)
             {
-                mHilightPoints[i * 3] = _HilighttPoints[i].X;
-                mHilightPoints[i * 3 + 1] = _HilighttPoints[i].Y;
-                mHilightPoints[i * 3 + 2] = _HilighttPoints[i].Z;
+                mHilightPoints[i * 3] = _HilitPoints[i].X;
+                mHilightPoints[i * 3 + 1] = _HilitPoints[i].Y;
+                mHilightPoints[i * 3 + 2] = _HilitPoints[i].Z;
 
-                Point3D pt = _HilighttPoints[i];
+                Point3D pt = _HilitPoints[i];
                 NavisworksApplication.ToCad(ref pt);
-                _HilighttPoints[i] = pt;
+                _HilitPoints[i] = pt;
             }
         }
 
         public void ClearHilightPoints()
         {
-            _HilighttPoints.Clear();
+            _HilitPoints.Clear();
             mHilightPoints = null;
         }
 
@@ -2299,7 +2298,7 @@ namespace Zaldevel
 
                 IClashControlInterface intf = dockPanePlugin as IClashControlInterface;
                 if (intf == null) return false;
-                return intf.GetControl().IsRuning();
+                return intf.GetControl().IsRunning();
             }
             return false;
         }
@@ -2321,7 +2320,7 @@ namespace Zaldevel
                 // PICK_CENTER. The id is cleared so each request runs only once.
                 if (mToolId == TOOL_PICK)
                 {
-                    ShowPointInforForm();
+                    ShowPointInfoForm();
                     mToolId = 0;
                     NWApplication.CurrentMouseTool = MouseToolFlag.PICK_CENTER;
                 }
@@ -2429,8 +2428,7 @@ namespace Zaldevel
                     AddNewProjectCallback();
                     InitTransform();
                     SaveTempFile();
-                    // Reads the static field that SaveTempFile has just set.
-                    string _LastProjectFile = CloudworxHandle._LastProjectFile;
+                    // SaveTempFile has just set _LastProjectFile.
                     NWApplication.OpenModel(_LastProjectFile);
                     PostOpenProject();
                 }

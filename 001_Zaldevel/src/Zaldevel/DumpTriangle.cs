@@ -23,13 +23,13 @@ namespace Zaldevel
         /// </summary>
         public double[] TransformMatrix;
 
-        Dictionary<string, int> mMapping4PointIdx;
+        Dictionary<string, int> mPointIndexMap;
 
         public DumpTriangle()
         {
             Points = new List<Point3D>();
             Faces = new List<int>();
-            mMapping4PointIdx = new Dictionary<string, int>();
+            mPointIndexMap = new Dictionary<string, int>();
             TransformMatrix = new double[16];
         }
 
@@ -51,9 +51,9 @@ namespace Zaldevel
         public void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
         {
             // The three vertices are appended in callback order, so winding is preserved.
-            Point3D p1 = TranfromPostion((Array)v1.coord);
-            Point3D p2 = TranfromPostion((Array)v2.coord);
-            Point3D p3 = TranfromPostion((Array)v3.coord);
+            Point3D p1 = TransformPosition((Array)v1.coord);
+            Point3D p2 = TransformPosition((Array)v2.coord);
+            Point3D p3 = TransformPosition((Array)v3.coord);
 
             Faces.Add(CheckExist(p1));
             Faces.Add(CheckExist(p2));
@@ -70,24 +70,24 @@ namespace Zaldevel
             int idx = 0;
             // The key joins the text of the coordinates with a separator, so distinct points never
             // share one index, and vertices that differ only by rounding stay separate.
-            string comb_key = p.X.ToString() + ";" + p.Y.ToString() + ";" + p.Z.ToString();
-            if (!mMapping4PointIdx.TryGetValue(comb_key, out idx))
+            string key = p.X.ToString() + ";" + p.Y.ToString() + ";" + p.Z.ToString();
+            if (!mPointIndexMap.TryGetValue(key, out idx))
             {
                 idx = Points.Count;
                 Points.Add(p);
-                mMapping4PointIdx.Add(comb_key, idx);
+                mPointIndexMap.Add(key, idx);
                 idx = Points.Count - 1;
             }
             return idx;
         }
 
-        private Point3D TranfromPostion(Array postion)
+        private Point3D TransformPosition(Array position)
         {
             float[] p = new float[3];
 
             // Only the first three coordinates are read, as single precision, before the
             // transform.
-            Array.Copy(postion, p, 3);
+            Array.Copy(position, p, 3);
 
             double x = p[0] * TransformMatrix[0] + p[1] * TransformMatrix[4] + p[2] * TransformMatrix[8] + TransformMatrix[12];
             double y = p[0] * TransformMatrix[1] + p[1] * TransformMatrix[5] + p[2] * TransformMatrix[9] + TransformMatrix[13];
@@ -109,10 +109,10 @@ namespace Zaldevel
                 // Faces is left as an empty list, unlike Points and the map, which become null.
                 Faces = new List<int>();
             }
-            if (mMapping4PointIdx != null)
+            if (mPointIndexMap != null)
             {
-                mMapping4PointIdx.Clear();
-                mMapping4PointIdx = null;
+                mPointIndexMap.Clear();
+                mPointIndexMap = null;
             }
         }
     }

@@ -73,11 +73,6 @@ namespace Zaldevel
         public override void PaintValue(System.Drawing.Design.PaintValueEventArgs e)
         {
             System.Drawing.Drawing2D.GraphicsState currentState = e.Graphics.Save();
-            StringFormat format = StringFormat.GenericDefault;
-            format.Alignment = StringAlignment.Center;
-            format.LineAlignment = StringAlignment.Center;
-         
-
             using (HatchBrush brush = new HatchBrush((HatchStyle)e.Value, Color.Black, Color.White))
                 e.Graphics.FillRectangle(brush, e.Bounds);
             e.Graphics.Restore(currentState);

@@ -16,11 +16,11 @@ namespace Zaldevel
         private bool _YUp;
 
         // 생성자 CrImportModel에서 호출됨
-        public FovEntity(CYBBOX polarRange, Point3D translation, Quaternion Quaternion, bool yup)
+        public FovEntity(CYBBOX polarRange, Point3D translation, Quaternion quaternion, bool yup)
         {
             _PolarRange = polarRange;
             _Translation = translation;
-            _Quaternion = Quaternion;
+            _Quaternion = quaternion;
 
             _YUp = yup;
         }

@@ -40,9 +40,9 @@ namespace Zaldevel
         {
             // Vertices are transformed before deduplication, so matching happens in transformed
             // space when IsTransform is set.
-            Point3D p1 = TranfromPostion((Array)v1.coord);
-            Point3D p2 = TranfromPostion((Array)v2.coord);
-            Point3D p3 = TranfromPostion((Array)v3.coord);
+            Point3D p1 = TransformPosition((Array)v1.coord);
+            Point3D p2 = TransformPosition((Array)v2.coord);
+            Point3D p3 = TransformPosition((Array)v3.coord);
             CheckExist(p1);
             CheckExist(p2);
             CheckExist(p3);            
@@ -66,12 +66,12 @@ namespace Zaldevel
             return mDictionary.Count - 1;
         }
 
-        private Point3D TranfromPostion(Array postion)
+        private Point3D TransformPosition(Array position)
         {
             float[] vec = new float[3];
             // Only the first three elements are read, as floats; a shorter array makes Array.Copy
             // throw.
-            Array.Copy(postion, vec, 3);
+            Array.Copy(position, vec, 3);
             if (IsTransform)
             {
                 // Translation sits at 12 to 14; elements 3, 7, 11 and 15 are never read, so there
@@ -137,23 +137,23 @@ namespace Zaldevel
         private Point3D[] TransformBox(Point3D[] localBox)
         {
             // TransformMatrix is applied here regardless of IsTransform.
-            Point3D p0 = this.TranfromPostion(localBox[0]);
-            Point3D p1 = this.TranfromPostion(localBox[1]);
-            Point3D p2 = this.TranfromPostion(localBox[2]);
-            Point3D p3 = this.TranfromPostion(localBox[3]);
-            Point3D p4 = this.TranfromPostion(localBox[4]);
-            Point3D p5 = this.TranfromPostion(localBox[5]);
-            Point3D p6 = this.TranfromPostion(localBox[6]);
-            Point3D p7 = this.TranfromPostion(localBox[7]);
+            Point3D p0 = this.TransformPosition(localBox[0]);
+            Point3D p1 = this.TransformPosition(localBox[1]);
+            Point3D p2 = this.TransformPosition(localBox[2]);
+            Point3D p3 = this.TransformPosition(localBox[3]);
+            Point3D p4 = this.TransformPosition(localBox[4]);
+            Point3D p5 = this.TransformPosition(localBox[5]);
+            Point3D p6 = this.TransformPosition(localBox[6]);
+            Point3D p7 = this.TransformPosition(localBox[7]);
             Point3D[] box = new Point3D[] { p0, p1, p2, p3, p4, p5, p6, p7 };
             return box;
         }
 
-        private Point3D TranfromPostion(Point3D postion)
+        private Point3D TransformPosition(Point3D position)
         {
-            double x1 = postion.X * this.TransformMatrix[0] + postion.Y * this.TransformMatrix[4] + postion.Z * this.TransformMatrix[8] + this.TransformMatrix[12];
-            double y1 = postion.X * this.TransformMatrix[1] + postion.Y * this.TransformMatrix[5] + postion.Z * this.TransformMatrix[9] + this.TransformMatrix[13];
-            double z1 = postion.X * this.TransformMatrix[2] + postion.Y * this.TransformMatrix[6] + postion.Z * this.TransformMatrix[10] + this.TransformMatrix[14];
+            double x1 = position.X * this.TransformMatrix[0] + position.Y * this.TransformMatrix[4] + position.Z * this.TransformMatrix[8] + this.TransformMatrix[12];
+            double y1 = position.X * this.TransformMatrix[1] + position.Y * this.TransformMatrix[5] + position.Z * this.TransformMatrix[9] + this.TransformMatrix[13];
+            double z1 = position.X * this.TransformMatrix[2] + position.Y * this.TransformMatrix[6] + position.Z * this.TransformMatrix[10] + this.TransformMatrix[14];
             return new Point3D(x1, y1, z1);
         }
 

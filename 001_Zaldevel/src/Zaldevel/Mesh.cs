@@ -16,8 +16,8 @@ namespace Zaldevel
 {
     public class Mesh
     {
-        private DumpTriangle mDumTriangle;
-        private readonly List<Geometry> _Geometrys = new List<Geometry>();
+        private DumpTriangle mDumpTriangle;
+        private readonly List<Geometry> _Geometries = new List<Geometry>();
 
         public List<Point3D[]> mFragBox = new List<Point3D[]>();
         public CYBBOX _Box;
@@ -26,12 +26,12 @@ namespace Zaldevel
         public Mesh(ModelItem item, IProgressUpdater progressUpdater)
         {
             _item = item;
-            mDumTriangle = new DumpTriangle();
+            mDumpTriangle = new DumpTriangle();
             _Box = ClashCheckControl.GetBBoxFromItem(item);
             ApiInterop.InwOaPath path = ComApiBridge.ToInwOaPath(item);
             foreach (ApiInterop.InwOaFragment3 fragment in path.Fragments())
             {
-                // On cancel, the remaining fragments are skipped, and _Geometrys covers only the
+                // On cancel, the remaining fragments are skipped, and _Geometries covers only the
                 // fragments already read.
                 if (progressUpdater != null && progressUpdater.IsCancel())
                 {
@@ -40,13 +40,13 @@ namespace Zaldevel
                 Array parray = (Array)fragment.GetLocalToWorldMatrix().Matrix;
                 // The same sink is reused for every fragment, so this fragment's matrix must be
                 // copied in before its primitives are generated.
-                parray.CopyTo(mDumTriangle.TransformMatrix, 0);
-                int count = mDumTriangle.Points.Count;
+                parray.CopyTo(mDumpTriangle.TransformMatrix, 0);
+                int count = mDumpTriangle.Points.Count;
                 //  钢筋体元没有面，私有几何体单元是NwGeomUnitTess类型的，可以直接生成基本数据，avelement类型的需要用GenerateSimplePrimitives来生成基本数据
-                fragment.GenerateSimplePrimitives(ApiInterop.nwEVertexProperty.eNORMAL, mDumTriangle);
+                fragment.GenerateSimplePrimitives(ApiInterop.nwEVertexProperty.eNORMAL, mDumpTriangle);
 
                 MinimumBox minBox = new MinimumBox();
-                this._Geometrys.Add(minBox.GetGeometryFromFragment(fragment));
+                this._Geometries.Add(minBox.GetGeometryFromFragment(fragment));
             }
         }
         
@@ -55,7 +55,7 @@ namespace Zaldevel
         {
             // Each call appends boxes, so calling this twice puts duplicates in mFragBox. The
             // entries follow fragment order.
-            foreach (var item in _Geometrys)
+            foreach (var item in _Geometries)
             {
                 if (progressUpdater != null && progressUpdater.IsCancel())
                 {
@@ -80,13 +80,13 @@ namespace Zaldevel
             // false.
             int num = 0;
             // 遍历几何体中所有三角形面
-            for (int j = 0; j < mDumTriangle.Faces.Count; j += 3)
+            for (int j = 0; j < mDumpTriangle.Faces.Count; j += 3)
             {
                 // 几何体中面的三个顶点坐标
-                Point3D p1 = mDumTriangle.Points[mDumTriangle.Faces[j]];
+                Point3D p1 = mDumpTriangle.Points[mDumpTriangle.Faces[j]];
                 // Faces holds three point indices per triangle, read in order.
-                Point3D p2 = mDumTriangle.Points[mDumTriangle.Faces[j + 1]];
-                Point3D p3 = mDumTriangle.Points[mDumTriangle.Faces[j + 2]];
+                Point3D p2 = mDumpTriangle.Points[mDumpTriangle.Faces[j + 1]];
+                Point3D p3 = mDumpTriangle.Points[mDumpTriangle.Faces[j + 2]];
                 // 求射线穿过面的交点个数
                 var bIntersect = RayIntersectsTriangle(p, Vector3D.XAxis, p1, p2, p3);
                 // 射线是否与面相交
@@ -96,7 +96,7 @@ namespace Zaldevel
                 }
 
                 // 点到三角形的最近距离
-                double dist = MathTools.ClosesDistOnTriangle(p1, p2, p3, p);
+                double dist = MathTools.ClosestDistOnTriangle(p1, p2, p3, p);
                 // A point within tol of a face returns true at once. Points on or near the surface
                 // are counted as inside even where the crossing count would say otherwise.
                 if (dist < tol) return true;
@@ -119,7 +119,7 @@ namespace Zaldevel
             // This is the Möller–Trumbore test. If the determinant a is within 0.00001 of zero,
             // the ray is parallel or nearly parallel to the triangle's plane, and no hit is
             // reported.
-            double a, f, sur, v;
+            double a, f, u, v;
             // 面的坐标边
             Vector3D e1 = v1 - v0;
             Vector3D e2 = v2 - v0;
@@ -133,17 +133,17 @@ namespace Zaldevel
             // 向量a倒数
             f = 1.0 / a;
             // 原点到顶点v0的向量
-            Vector3D v_v = p - v0;
-            sur = f * v_v.Dot(n);
+            Vector3D fromV0 = p - v0;
+            u = f * fromV0.Dot(n);
             // 重心坐标u
-            if (sur < 0.0 || sur > 1.0)
+            if (u < 0.0 || u > 1.0)
                 return false;
-            Vector3D q = v_v.Cross(e1);
+            Vector3D q = fromV0.Cross(e1);
             // 重心坐标v
             v = f * d.Dot(q);
             // Below, only t > 0.00001 counts as a hit. A hit at the ray origin or behind it is
             // ignored, so a point lying on a face relies on the distance test in IsInSide.
-            if (v < 0.0 || sur + v > 1.0)
+            if (v < 0.0 || u + v > 1.0)
                 return false;
             // t为交点是否在射线方向
             double t = f * e2.Dot(q);

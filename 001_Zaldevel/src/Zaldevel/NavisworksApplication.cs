@@ -28,7 +28,7 @@ namespace Zaldevel
                 return Autodesk.Navisworks.Api.Application.ActiveDocument.Tool.Value == Autodesk.Navisworks.Api.Tool.Select;
             }
         }
-        public bool IsMearsureMode // 측정 모드
+        public bool IsMeasureMode // 측정 모드
         {
             get
             {
@@ -78,9 +78,8 @@ namespace Zaldevel
         /// <returns></returns>
         public Point GetMousePosition()
         {
-            // The value in pp is not used; the returned point comes from Control.MousePosition
-            // converted to view-control client coordinates.
-            Point pp = System.Windows.Forms.Cursor.Position;
+            // The point comes from Control.MousePosition converted to view-control client
+            // coordinates.
             return mViewControl.PointToClient(Control.MousePosition);
         }
         /// <summary>
@@ -176,17 +175,17 @@ namespace Zaldevel
             if (index < 0) return;
             CrLog.WriteLine("CloseModel");
 
-            int horizonModelCount = Autodesk.Navisworks.Api.Application.ActiveDocument.Models.Count;
+            int modelCount = Autodesk.Navisworks.Api.Application.ActiveDocument.Models.Count;
             Autodesk.Navisworks.Api.Document doc = Autodesk.Navisworks.Api.Application.ActiveDocument;
             // Selecting the cloud root and its ancestors must happen before DeleteSelectedFiles,
             // because that call removes whatever is selected.
             doc.CurrentSelection.CopyFrom(doc.Models[index].RootItem.AncestorsAndSelf);
 
-            Autodesk.Navisworks.Api.Interop.ComApi.InwOpState10 state1 = Autodesk.Navisworks.Api.ComApi.ComApiBridge.State;
+            Autodesk.Navisworks.Api.Interop.ComApi.InwOpState10 state = Autodesk.Navisworks.Api.ComApi.ComApiBridge.State;
             // When the cloud is the only model, the whole document is cleared instead of deleting
             // one file.
-            if (horizonModelCount == 1) Autodesk.Navisworks.Api.Application.ActiveDocument.Clear();
-            else state1.DeleteSelectedFiles();
+            if (modelCount == 1) Autodesk.Navisworks.Api.Application.ActiveDocument.Clear();
+            else state.DeleteSelectedFiles();
         }
         /// <summary>
         /// 픽쳐 모델 로딩
@@ -222,13 +221,11 @@ namespace Zaldevel
         // 네비 선택 모드로 변경
         public void SetSelectMode() //원버전과달라품
         {
-            // The method names and the tools they set are crossed over: this one sets SelectPoint,
-            // and SetSelectPointMode sets Select.
-            Autodesk.Navisworks.Api.Application.ActiveDocument.Tool.Value = Autodesk.Navisworks.Api.Tool.SelectPoint;
+            Autodesk.Navisworks.Api.Application.ActiveDocument.Tool.Value = Autodesk.Navisworks.Api.Tool.Select;
         }
         public void SetSelectPointMode()
         {
-            Autodesk.Navisworks.Api.Application.ActiveDocument.Tool.Value = Autodesk.Navisworks.Api.Tool.Select;
+            Autodesk.Navisworks.Api.Application.ActiveDocument.Tool.Value = Autodesk.Navisworks.Api.Tool.SelectPoint;
         }
         /// <summary>
         /// 선택 모드, Pan, ZoomBox
@@ -271,7 +268,7 @@ namespace Zaldevel
                 }
             }
         }
-        public void VisibileByNodeName(string name, bool visibile)
+        public void VisibleByNodeName(string name, bool visible)
         {
             // CrScan 스캔월드 이름, 실제 스캔 이름으로 스캔을 보여줌.
             // 스캔스캔월드 인스턴스에 숨긴스캔 이름에 해당 하는 스캔의 인스턴스를 보여줌
@@ -281,7 +278,7 @@ namespace Zaldevel
             {
                 ModelItemCollection coll = new ModelItemCollection();
                 coll.Add(foundNode);
-                Autodesk.Navisworks.Api.Application.ActiveDocument.Models.SetHidden(coll, !visibile); // AUTODESK, 스캔월드
+                Autodesk.Navisworks.Api.Application.ActiveDocument.Models.SetHidden(coll, !visible); // AUTODESK, 스캔월드
             }
         }
 
@@ -292,8 +289,7 @@ namespace Zaldevel
             // returned, and null when there is none.
             search.SearchConditions.Add(SearchCondition.HasPropertyByName(PropertyCategoryNames.Item, DataPropertyNames.ItemName).EqualValue(VariantData.FromDisplayString(name)));
             search.Selection.SelectAll();
-            ModelItem foundNode = null;
-            foundNode = search.FindFirst(Autodesk.Navisworks.Api.Application.ActiveDocument, false);
+            ModelItem foundNode = search.FindFirst(Autodesk.Navisworks.Api.Application.ActiveDocument, false);
             return foundNode;
         }
 

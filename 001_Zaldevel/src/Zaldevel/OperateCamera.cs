@@ -725,14 +725,14 @@ namespace Zaldevel
                 return val;
         }
 
-        public static double ClosesDistOnTriangle(Point3D p1, Point3D p2, Point3D p3, Point3D sourcePosition)
+        public static double ClosestDistOnTriangle(Point3D p1, Point3D p2, Point3D p3, Point3D sourcePosition)
         {
             Point3D[] triangle = new Point3D[3];
             triangle[0] = p1;
             triangle[1] = p2;
             triangle[2] = p3;
 
-            Point3D closest = closesPointOnTriangle(triangle, sourcePosition);
+            Point3D closest = ClosestPointOnTriangle(triangle, sourcePosition);
 
             Vector3D projected = closest - sourcePosition;
 
@@ -740,7 +740,7 @@ namespace Zaldevel
         }
 
         //该函数实现的是点到三角形内部点的最近距离问题。
-        public static Point3D closesPointOnTriangle(Point3D[] triangle, Point3D sourcePosition)
+        public static Point3D ClosestPointOnTriangle(Point3D[] triangle, Point3D sourcePosition)
         {
             // The closest point is parameterised as P0 + s·edge0 + t·edge1. Each branch clamps
             // (s,t) to the region of the triangle nearest the unprojected minimum.

@@ -65,7 +65,7 @@ namespace Zaldevel
             foreach (var pair in nodes)
             {
                 // Each registered frustum node is hidden before the registry is emptied.
-                StaticUtility.GlobalCWorxHnd.NWApplication.VisibileByNodeName(pair.Key, false);
+                StaticUtility.GlobalCWorxHnd.NWApplication.VisibleByNodeName(pair.Key, false);
             }
             nodes.Clear();
         }
@@ -86,7 +86,7 @@ namespace Zaldevel
 
         public static void Remove(FovEntity fov)
         {
-            StaticUtility.GlobalCWorxHnd.NWApplication.VisibileByNodeName(fov.Name(), false);
+            StaticUtility.GlobalCWorxHnd.NWApplication.VisibleByNodeName(fov.Name(), false);
             nodes.Remove(fov.Name());
         }
 

@@ -28,16 +28,16 @@ namespace SelviZa.CbcIO
             // FileName and Name must be non-null when hashing, or this throws.
             return FileName.GetHashCode() ^ ObjectIndex ^ Name.GetHashCode();
         }
-        public static bool operator ==(ModelItemObjectId camera1, ModelItemObjectId camera2)
+        public static bool operator ==(ModelItemObjectId left, ModelItemObjectId right)
         {
             // Casting to object keeps this null check from calling this operator again; two nulls
             // compare equal.
-            if (((object)camera1) == null || ((object)camera2) == null) return Object.Equals(camera1, camera2);
-            return camera1.Equals(camera2);
+            if (((object)left) == null || ((object)right) == null) return Object.Equals(left, right);
+            return left.Equals(right);
         }
-        public static bool operator !=(ModelItemObjectId camera1, ModelItemObjectId camera2)
+        public static bool operator !=(ModelItemObjectId left, ModelItemObjectId right)
         {
-            return !(camera1 == camera2);
+            return !(left == right);
         }
 
         /// <summary>

@@ -649,7 +649,7 @@ namespace SelviZa.CloudWorx
         /// the native call.
         /// </summary>
         [DllImport("CwControls.2022.dll", EntryPoint = "CwApi_SetDensityLevel")]
-        public static extern int SetDensityLevel(int veiw, int level);
+        public static extern int SetDensityLevel(int view, int level);
 
         [DllImport("CwControls.2022.dll", EntryPoint = "CwApi_GetLoadMax")]
         public static extern int GetLoadMax(out int loadMax, out int displayMax, out int dynamicMax);

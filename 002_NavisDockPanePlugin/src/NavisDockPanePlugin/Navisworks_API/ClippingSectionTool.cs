@@ -43,7 +43,7 @@ namespace NavisDockPanePlugin.Navisworks_API
                     // Normal field, so SetPlan only takes effect once the tool flag is updated.
                     PNT3D normal = CustomTool.GetClippingNormal();
 
-                    CloudworxBridge.mHandle.AppyClippingByHalfSpace(p, normal);
+                    CloudworxBridge.mHandle.ApplyClippingByHalfSpace(p, normal);
                     // One click finishes the cut, and Reset then returns to selection.
                     Reset();
 
