@@ -48,12 +48,8 @@ internal class ClippingLimitBox : CustomTool
                 this.mPickPoints.Add(pt);
                 if (this.mPickPoints.Count >= 3)
                 {
-                    PNT3D pnt3D = this.mPickPoints[0];
-                    double z = this.mPickPoints[2].z;
-                    double y1 = this.mPickPoints[1].y;
-                    PNT3D nt3D = this.mPickPoints[1];
-                    PNT3D pnt3D1 = new PNT3D(nt3D.x, y1, z);
-                    CloudworxBridge.mHandle.ApplyClippingByBox(pnt3D, pnt3D1);
+                    PNT3D corner = new PNT3D(this.mPickPoints[1].x, this.mPickPoints[1].y, this.mPickPoints[2].z);
+                    CloudworxBridge.mHandle.ApplyClippingByBox(this.mPickPoints[0], corner);
                     this.Reset();
                 }
             }
@@ -73,9 +69,6 @@ internal class ClippingLimitBox : CustomTool
 
     public override bool MouseMove(View view, KeyModifiers modifiers, int x, int y, double timeOffset)
     {
-        PNT3D pnt3D;
-        PNT3D pnt3D1;
-        PNT3D pnt3D2;
         if (x > view.Width || y > view.Height)
         {
             return true;
@@ -87,15 +80,13 @@ internal class ClippingLimitBox : CustomTool
         // so the point under the cursor is tracked.
         if (this.mPickPoints.Count == 0)
         {
-            int aperture = this.a_peature;
-            CloudworxBridge.mHandle.PickPoint(x, y, aperture, false);
+            CloudworxBridge.mHandle.PickPoint(x, y, this.mAperture, false);
         }
 
         if (CloudworxBridge.mHandle.CurrentMouseTool == MouseToolFlag.LIMIT_BOX &&
             this.mPickPoints.Count >= 1)
         {
-            pnt3D2 = this.GetPoint(x, y, false);
-            this.mPoint = pnt3D2;
+            this.mPoint = this.GetPoint(x, y, false);
             if (Module1.IsValid(this.mPoint))
             {
                 // After two corners, the preview takes x and y from the second point and only z
@@ -103,19 +94,14 @@ internal class ClippingLimitBox : CustomTool
                 // z.
                 if (this.mPickPoints.Count == 2)
                 {
-                    PNT3D nt3D = this.mPickPoints[1];
-                    PNT3D nt3D1 = this.mPickPoints[1];
-                    pnt3D1 = new PNT3D(nt3D1.x, nt3D.y, this.mPoint.z);
-                    this.mPoint = pnt3D1;
+                    this.mPoint = new PNT3D(this.mPickPoints[1].x, this.mPickPoints[1].y, this.mPoint.z);
                 }
                 else
                 {
-                    pnt3D = this.mPickPoints[0];
-                    this.mPoint.z = pnt3D.z;
+                    this.mPoint.z = this.mPickPoints[0].z;
                 }
 
-                pnt3D = this.mPickPoints[0];
-                CloudworxBridge.mHandle.ShowLimitBox(pnt3D, this.mPoint, true);
+                CloudworxBridge.mHandle.ShowLimitBox(this.mPickPoints[0], this.mPoint, true);
                 view.RequestDelayedRedraw(ViewRedrawRequests.Overlay);
             }
         }

@@ -59,17 +59,17 @@ internal class Controller
     }
 
     public static bool IsHideInOutTool(int toolFlag)
-        => toolFlag == 2 || toolFlag == 1;
+        => toolFlag == (int)MouseToolFlag.HIDE_INSIDE || toolFlag == (int)MouseToolFlag.HIDE_OUTSIDE;
 
     /// <summary>
     /// Flags 7 to 12 form one group, 4 to 6 another, and 1 to 2 a third. AddTool maps every flag of
     /// a group to the same tool.
     /// </summary>
     public static bool IsSectionTool(int toolFlag)
-        => toolFlag == 8 || toolFlag == 7 || toolFlag == 9 || toolFlag == 10 || toolFlag == 11 || toolFlag == 12;
+        => toolFlag == (int)MouseToolFlag.SECTION_X_LEFT || toolFlag == (int)MouseToolFlag.SECTION_X_RIGH || toolFlag == (int)MouseToolFlag.SECTION_Y_FRONT || toolFlag == (int)MouseToolFlag.SECTION_Y_BACK || toolFlag == (int)MouseToolFlag.SECTION_Z_TOP || toolFlag == (int)MouseToolFlag.SECTION_Z_BOTTOM;
 
     public static bool IsSliceTool(int toolFlag)
-        => toolFlag == 4 || toolFlag == 5 || toolFlag == 6;
+        => toolFlag == (int)MouseToolFlag.SLICE_XAXIS || toolFlag == (int)MouseToolFlag.SLICE_YAXIS || toolFlag == (int)MouseToolFlag.SLICE_ZAXIS;
 
     /// <summary>
     /// Does nothing when the flag is unchanged. Otherwise it resets the tool registered for the old
@@ -83,7 +83,6 @@ internal class Controller
         if (i != null && i.mCurrentToolFlag != toolFlag)
         {
             i.mbIsUpdating = true;
-            tool = null;
             // The stored flag is updated on both branches. A missing registration for the old flag
             // must not block the switch.
             if (i.mTools.TryGetValue(i.mCurrentToolFlag, out tool))
@@ -141,23 +140,23 @@ internal class Controller
             // throw if any of those flags were already taken by another tool.
             if (Controller.IsSectionTool(toolFlag))
             {
-                this.mTools.Add(8, pTool);
-                this.mTools.Add(7, pTool);
-                this.mTools.Add(9, pTool);
-                this.mTools.Add(10, pTool);
-                this.mTools.Add(11, pTool);
-                this.mTools.Add(12, pTool);
+                this.mTools.Add((int)MouseToolFlag.SECTION_X_LEFT, pTool);
+                this.mTools.Add((int)MouseToolFlag.SECTION_X_RIGH, pTool);
+                this.mTools.Add((int)MouseToolFlag.SECTION_Y_FRONT, pTool);
+                this.mTools.Add((int)MouseToolFlag.SECTION_Y_BACK, pTool);
+                this.mTools.Add((int)MouseToolFlag.SECTION_Z_TOP, pTool);
+                this.mTools.Add((int)MouseToolFlag.SECTION_Z_BOTTOM, pTool);
             }
             else if (Controller.IsSliceTool(toolFlag))
             {
-                this.mTools.Add(4, pTool);
-                this.mTools.Add(5, pTool);
-                this.mTools.Add(6, pTool);
+                this.mTools.Add((int)MouseToolFlag.SLICE_XAXIS, pTool);
+                this.mTools.Add((int)MouseToolFlag.SLICE_YAXIS, pTool);
+                this.mTools.Add((int)MouseToolFlag.SLICE_ZAXIS, pTool);
             }
             else if (Controller.IsHideInOutTool(toolFlag))
             {
-                this.mTools.Add(2, pTool);
-                this.mTools.Add(1, pTool);
+                this.mTools.Add((int)MouseToolFlag.HIDE_INSIDE, pTool);
+                this.mTools.Add((int)MouseToolFlag.HIDE_OUTSIDE, pTool);
             }
             else
             {

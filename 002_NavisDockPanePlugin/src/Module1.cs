@@ -1067,18 +1067,9 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsValid(this PNT3D p)
 	{
-		int num;
 		// Returns false only when all three coordinates are exactly 0.0; any nonzero component,
 		// including a tiny one, counts as valid.
-		if (p.x == 0.0 && p.y == 0.0)
-		{
-			num = ((p.z != 0.0) ? 1 : 0);
-		}
-		else
-		{
-			num = 1;
-		}
-		return (byte)num != 0;
+		return p.x != 0.0 || p.y != 0.0 || p.z != 0.0;
 	}
 
 	internal static Autodesk.Navisworks.Api.Point3D ToNavis3D(this PNT3D pt)
@@ -1113,7 +1104,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static std._Fake_proxy_ptr_impl* CreateFakeProxy(std._Fake_proxy_ptr_impl* a, std._Fake_allocator* A_0, std._Container_base0* A_1)
+	internal unsafe static std._Fake_proxy_ptr_impl* CreateFakeProxy(std._Fake_proxy_ptr_impl* a, std._Fake_allocator* allocator, std._Container_base0* container)
 	{
 		return a;
 	}
@@ -1174,13 +1165,13 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	internal unsafe static std.AllocatorTag* CopyAllocatorTag(std.AllocatorTag* a, std.AllocatorTag* A_0)
+	internal unsafe static std.AllocatorTag* CopyAllocatorTag(std.AllocatorTag* a, std.AllocatorTag* other)
 	{
 		return a;
 	}
 
 	[SpecialName]
-	internal unsafe static std.CharAllocator* CopyAllocator(std.CharAllocator* a, std.CharAllocator* A_0)
+	internal unsafe static std.CharAllocator* CopyAllocator(std.CharAllocator* a, std.CharAllocator* other)
 	{
 		return a;
 	}
@@ -1189,7 +1180,7 @@ internal partial class Module1
 	{
 		// The maximum string size is the largest signed 64-bit value, so sizes fit in a signed
 		// difference type.
-		return 9223372036854775807uL;
+		return long.MaxValue;
 	}
 
 	internal unsafe static std.CharAllocator* CopyAllocator(std.CharAllocator* a)
@@ -1202,7 +1193,7 @@ internal partial class Module1
 		return (std.CharAllocator*)a;
 	}
 
-	internal unsafe static ulong GetMaxAllocSize(std.CharAllocator* A_0)
+	internal unsafe static ulong GetMaxAllocSize(std.CharAllocator* allocator)
 	{
 		return ulong.MaxValue;
 	}
@@ -1281,7 +1272,7 @@ internal partial class Module1
 		return _Count;
 	}
 
-	internal unsafe static void* @new(ulong __unnamed000, void* _Where, ClrPlacementNew.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* @new(ulong _Size, void* _Where, ClrPlacementNew.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
@@ -1580,14 +1571,14 @@ internal partial class Module1
 		HandleLinkGeometry((LinkData*)LiNwcExternalLinkGetUserData(link), geom);
 	}
 
-	internal unsafe static void* DestroyProjectData(CloudWorxProjectData* a, uint A_0)
+	internal unsafe static void* DestroyProjectData(CloudWorxProjectData* a, uint flags)
 	{
 		// Releases the shared bridge, which affects every holder of CloudworxBridge.mHandle, not
 		// only this object.
 		ReleaseCloudWorxBridge(a);
 		// The low bit of the flag chooses whether the memory itself is freed; without it only the
 		// bridge is released and the object stays allocated.
-		if ((A_0 & 1) != 0)
+		if ((flags & 1) != 0)
 		{
 			delete(a, 1uL);
 		}
@@ -1626,21 +1617,21 @@ internal partial class Module1
 		// Picks at the current mouse position rather than from the pick context coordinates; the 2
 		// and true arguments are passed straight to the bridge. PickPoint takes y from the bottom
 		// of the view, the mouse gives it from the top.
-		PNT3D pNT3D = CloudworxBridge.mHandle.PickPoint(mousePosition.X, CloudworxBridge.mHandle.NWApplication.ActiveView.Height - mousePosition.Y, 2, true);
+		PNT3D point = CloudworxBridge.mHandle.PickPoint(mousePosition.X, CloudworxBridge.mHandle.NWApplication.ActiveView.Height - mousePosition.Y, 2, true);
 		// A point of exactly (0, 0, 0) counts as no hit, so a real scan point at the origin is
 		// never offered for picking.
-		if (IsValid(pNT3D))
+		if (IsValid(point))
 		{
 			// The scan point is converted to local coordinates before being reported, so the host
 			// measures in the model's frame.
-			PNT3D pNT3D2 = CloudworxBridge.mHandle.ToLocalPoint(ref pNT3D);
+			PNT3D localPoint = CloudworxBridge.mHandle.ToLocalPoint(ref point);
 			// Only in measure mode is the point handed to the host; outside it the pick still
 			// reports true but adds no point.
 			if (CloudworxBridge.mHandle.IsMeasureMode)
 			{
 				// Coordinates are narrowed from double to float here, so very large local
 				// coordinates lose precision.
-				LiNwcPickContextPoint(context, (float)pNT3D2.x, (float)pNT3D2.y, (float)pNT3D2.z);
+				LiNwcPickContextPoint(context, (float)localPoint.x, (float)localPoint.y, (float)localPoint.z);
 			}
 		}
 		return true;
@@ -1653,7 +1644,7 @@ internal partial class Module1
 		LiNwcNodeDestroy((LcNwcNode__Handle*)(*(nint*)a));
 	}
 
-	internal unsafe static void* @new(ulong __unnamed000, void* _Where, ClrPlacementNewAlt.__clr_placement_new_t __unnamed002)
+	internal unsafe static void* @new(ulong _Size, void* _Where, ClrPlacementNewAlt.__clr_placement_new_t tag)
 	{
 		return _Where;
 	}
@@ -1681,11 +1672,10 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool __scrt_is_safe_for_managed_code()
 	{
-		uint num = __scrt_native_dllmain_reason;
-		uint num2 = num;
+		uint reason = __scrt_native_dllmain_reason;
 		// Reasons 0 and 1 are the native DLL entry reasons for process detach and attach; managed
 		// code is reported as not allowed during those two.
-		if (num2 == 0 || num2 == 1)
+		if (reason == 0 || reason == 1)
 		{
 			return false;
 		}
@@ -1799,7 +1789,7 @@ internal partial class Module1
 	[PrePrepareMethod]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[SecurityCritical]
-	internal static void OnAppDomainUnload(object A_0, EventArgs A_1)
+	internal static void OnAppDomainUnload(object sender, EventArgs e)
 	{
 		// Runs only after exit registration has happened, and the exchange on unloadStarted lets
 		// just the first unload event through, so a second notification for the same domain does
@@ -1863,7 +1853,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static void InitializeLanguageSupport(LanguageSupport* a)
 	{
-		bool flag = false;
+		bool domainCounted = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
@@ -1877,10 +1867,10 @@ internal partial class Module1
 			finally
 			{
 				// The increment sits in an empty try's finally so it cannot be interrupted by a
-				// thread abort between the increment and setting flag; flag then tells the catch
-				// blocks whether the count must be undone.
+				// thread abort between the increment and setting domainCounted, which then tells
+				// the catch blocks whether the count must be undone.
 				Interlocked.Increment(ref domainCount);
-				flag = true;
+				domainCounted = true;
 			}
 			InitializeModule(a);
 		}
@@ -1888,7 +1878,7 @@ internal partial class Module1
 		{
 			// Only undo the domain count if the increment above actually ran; undoing without it
 			// would let the count fall below the real number of loaded domains.
-			if (flag)
+			if (domainCounted)
 			{
 				ReleaseManagedHandleOnError(a, exception);
 			}
@@ -1898,7 +1888,7 @@ internal partial class Module1
 		}
 		catch
 		{
-			if (flag)
+			if (domainCounted)
 			{
 				ReleaseManagedHandleOnError(a, null);
 			}
@@ -1977,16 +1967,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool HasLockObject()
 	{
-		int num;
-		if (GetLockObject() == null)
-		{
-			num = 0;
-		}
-		else
-		{
-			num = 1;
-		}
-		return (byte)num != 0;
+		return GetLockObject() != null;
 	}
 
 	[SecurityCritical]
@@ -2080,11 +2061,10 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_m()
 	{
-		bool flag = true;
 		int result = 0;
 		// The list is allocated only when the lock scope yields a lock object; otherwise the
 		// method returns 0 and nothing is set.
-		if (BeginLockScope() == flag)
+		if (BeginLockScope())
 		{
 			// 256 bytes holds 32 eight-byte function pointers, which is why the list size is set
 			// to 32 below.
@@ -2104,10 +2084,9 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_app_domain()
 	{
-		bool flag = true;
 		// Unlike _initatexit_m, this returns 1 even when no lock object was obtained and the list
 		// was not allocated.
-		if (BeginLockScope() == flag)
+		if (BeginLockScope())
 		{
 			// Same layout as the process list: 256 bytes for 32 eight-byte entries, stored
 			// encoded.

@@ -26,9 +26,8 @@ internal class NavisDrawPoints : Zaldevel.IDrawPoints
 
     public virtual unsafe void DrawFloatPoints(int fill, IntPtr ptrPoints, IntPtr ptrColors)
     {
-        byte* colors;
         float* points = (float*)ptrPoints.ToPointer();
-        colors = (byte*)ptrColors.ToPointer();
+        byte* colors = (byte*)ptrColors.ToPointer();
         // The context pointer is dereferenced as a 64-bit handle. The count grows by fill on every
         // call and is never reset here.
         Module1.LiNwcRenderContextDrawPoints((LcNwcRenderContext__Handle*)*(long*)this.mpContext, fill, points, colors);
@@ -37,9 +36,8 @@ internal class NavisDrawPoints : Zaldevel.IDrawPoints
 
     public virtual unsafe void DrawBitmap(int bmpWidth, int bmpHeight, IntPtr bmpData, IntPtr zData)
     {
-        float* z;
         byte* bitmapData = (byte*)bmpData.ToPointer();
-        z = (float*)zData.ToPointer();
+        float* z = (float*)zData.ToPointer();
         // The image is passed with its centre: a 640×480 bitmap gives 320, 240. Odd sizes
         // truncate.
         Module1.LiNwcRenderContextDrawImage((LcNwcRenderContext__Handle*)*(long*)this.mpContext, bmpWidth / 2, bmpHeight / 2, bmpWidth, bmpHeight, bitmapData, z);

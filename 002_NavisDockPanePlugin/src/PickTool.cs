@@ -20,13 +20,7 @@ internal class PickTool : CMouseCommand
         bool flag = base.MouseDown(view, modifiers, button, x, y, timeOffset);
         if (flag)
         {
-            PNT3D pnt3D = this.mPickPoint;
-            double z = pnt3D.z;
-            PNT3D nt3D = this.mPickPoint;
-            double num = nt3D.y;
-            PNT3D pnt3D1 = this.mPickPoint;
-            // Coordinates are passed to AddPickPoint in x, y, z order.
-            CloudworxBridge.mHandle.AddPickPoint(pnt3D1.x, num, z);
+            CloudworxBridge.mHandle.AddPickPoint(this.mPickPoint.x, this.mPickPoint.y, this.mPickPoint.z);
             this.Reset();
         }
 

@@ -25,8 +25,7 @@ namespace Zaldevel
             this.ClashControl.Parent = Control.FromHandle(parent.Handle);
             this.ClashControl.Dock = DockStyle.Fill;
             this.ClashControl.Invalidate();
-            Win32WindowWrapper win32WindowWrapper = new Win32WindowWrapper((HWND__*)this.ClashControl.Handle.ToPointer());
-            return win32WindowWrapper;
+            return new Win32WindowWrapper((HWND__*)this.ClashControl.Handle.ToPointer());
         }
 
         /// <summary>

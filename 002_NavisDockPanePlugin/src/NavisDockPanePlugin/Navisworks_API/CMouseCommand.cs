@@ -12,12 +12,12 @@ namespace NavisDockPanePlugin.Navisworks_API {
     [Plugin("SmartPickTool", "ADSK")]
     class CMouseCommand : ToolPlugin {
         protected PNT3D mPickPoint;
-        protected int mApeature;
+        protected int mAperture;
         protected int mLastX, mLastY;
 
         public CMouseCommand()
         {
-            mApeature = 5 ;
+            mAperture = 5;
             mLastX = -1;
             mLastY = -1;
         }
@@ -31,9 +31,7 @@ namespace NavisDockPanePlugin.Navisworks_API {
                 // the top, so the value is flipped here. For a view 600 high, a click at y=100
                 // becomes 500.
                 y = view.Height - y;
-                int aperture = mApeature;
-                PNT3D p = CloudworxBridge.mHandle.PickPoint(x, y, aperture, false);
-                mPickPoint = p;
+                mPickPoint = CloudworxBridge.mHandle.PickPoint(x, y, mAperture, false);
                 if (mPickPoint.IsValid())
                 {
                     mLastX = x;
@@ -52,7 +50,6 @@ namespace NavisDockPanePlugin.Navisworks_API {
                     return false;
                 }
             }
-            GC.KeepAlive(this);
             return false;
         }
 
@@ -73,16 +70,15 @@ namespace NavisDockPanePlugin.Navisworks_API {
                     PNT3D adjusted = CloudworxBridge.mHandle.ToCadUnit(ref mPickPoint);
                     // The cube is 0.2 units wide on each side and centred on the picked point,
                     // which is first converted to CAD units.
-                    Autodesk.Navisworks.Api.Point3D v = new Autodesk.Navisworks.Api.Point3D(adjusted.x - 0.1, adjusted.y - 0.1, adjusted.z - 0.1);
-                    Autodesk.Navisworks.Api.Vector3D v2 = new Autodesk.Navisworks.Api.Vector3D(0.2, 0, 0);
-                    Autodesk.Navisworks.Api.Vector3D v3 = new Autodesk.Navisworks.Api.Vector3D(0, 0.2, 0);
-                    Autodesk.Navisworks.Api.Vector3D v4 = new Autodesk.Navisworks.Api.Vector3D(0,0, 0.2);
+                    Autodesk.Navisworks.Api.Point3D corner = new Autodesk.Navisworks.Api.Point3D(adjusted.x - 0.1, adjusted.y - 0.1, adjusted.z - 0.1);
+                    Autodesk.Navisworks.Api.Vector3D xSide = new Autodesk.Navisworks.Api.Vector3D(0.2, 0, 0);
+                    Autodesk.Navisworks.Api.Vector3D ySide = new Autodesk.Navisworks.Api.Vector3D(0, 0.2, 0);
+                    Autodesk.Navisworks.Api.Vector3D zSide = new Autodesk.Navisworks.Api.Vector3D(0, 0, 0.2);
                     graphics.BeginModelContext();
-                    graphics.Cuboid(v, v2, v3, v4, true);
+                    graphics.Cuboid(corner, xSide, ySide, zSide, true);
                     graphics.EndModelContext();
                 }
             }
-            GC.KeepAlive(this);
         }
 
         public override void OverlayRender(Autodesk.Navisworks.Api.View view, Autodesk.Navisworks.Api.Graphics graphics)
@@ -95,12 +91,9 @@ namespace NavisDockPanePlugin.Navisworks_API {
         {
             if ((x <= view.Width) && (y <= view.Height))
             {
-                int aperture = mApeature;
                 // Only the value passed to PickPoint is flipped. mLastY keeps the raw window y for
                 // drawing.
-                int yexp = view.Height - y;
-                PNT3D p = CloudworxBridge.mHandle.PickPoint(x, yexp, aperture, false);
-                mPickPoint = p;
+                mPickPoint = CloudworxBridge.mHandle.PickPoint(x, view.Height - y, mAperture, false);
                 if (mPickPoint.IsValid())
                 {
                     mLastX = x;
@@ -114,7 +107,6 @@ namespace NavisDockPanePlugin.Navisworks_API {
                     return false;
                 }
             }
-            GC.KeepAlive(this);
             return false;
         }
 

@@ -54,10 +54,8 @@ namespace NavisDockPanePlugin.Navisworks_API
                         mLastY = view.Height - mLastY;
                         // Any tool other than HIDE_OUTSIDE, which here can only be HIDE_INSIDE,
                         // hides the inside.
-                        byte hideInside = (byte)((CloudworxBridge.mHandle.CurrentMouseTool != Zaldevel.MouseToolFlag.HIDE_OUTSIDE) ? 1 : 0);
-                        int v = mLastY;
-                        int p = mLastX;
-                        CloudworxBridge.mHandle.ApplyClippingByRectangle(p, v, x, y, hideInside != 0);
+                        bool hideInside = CloudworxBridge.mHandle.CurrentMouseTool != Zaldevel.MouseToolFlag.HIDE_OUTSIDE;
+                        CloudworxBridge.mHandle.ApplyClippingByRectangle(mLastX, mLastY, x, y, hideInside);
                         Reset();
 
                     }
@@ -65,7 +63,6 @@ namespace NavisDockPanePlugin.Navisworks_API
                 }
                 return true;
             }
-            GC.KeepAlive(this);
             return true;
         }
         public virtual void OverlayRenderModel(Autodesk.Navisworks.Api.View view, Autodesk.Navisworks.Api.Graphics graphics)
@@ -77,15 +74,13 @@ namespace NavisDockPanePlugin.Navisworks_API
                 {
                     // Taking min and max normalises the corners, so dragging in any direction
                     // draws the same rectangle.
-                    double num = Math.Min(mLastY, mMoveY);
-                    Point2D v2 = new Point2D(Math.Min(mLastX, mMoveX), num);
-                    Point2D v3 = new Point2D(Math.Max(mLastX, mMoveX), Math.Max(mLastY, mMoveY));
+                    Point2D min = new Point2D(Math.Min(mLastX, mMoveX), Math.Min(mLastY, mMoveY));
+                    Point2D max = new Point2D(Math.Max(mLastX, mMoveX), Math.Max(mLastY, mMoveY));
                     graphics.BeginWindowContext();
-                    graphics.Rectangle(v2, v3, false);
+                    graphics.Rectangle(min, max, false);
                     graphics.EndWindowContext();
                 }
             }
-            GC.KeepAlive(this);
         }
 
         public override void OverlayRender(Autodesk.Navisworks.Api.View view, Autodesk.Navisworks.Api.Graphics graphics)
@@ -111,10 +106,8 @@ namespace NavisDockPanePlugin.Navisworks_API
                         view.RequestDelayedRedraw(ViewRedrawRequests.All);
                     }
                 }
-                GC.KeepAlive(this);
                 return true;
             }
-            GC.KeepAlive(this);
             return true;
         }
         /// <summary>

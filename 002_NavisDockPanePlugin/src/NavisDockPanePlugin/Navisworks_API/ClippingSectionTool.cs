@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Runtime.InteropServices;
 using Autodesk.Navisworks.Api.Plugins;
 using Autodesk.Navisworks.Api;
 using Zaldevel;
@@ -24,7 +23,7 @@ namespace NavisDockPanePlugin.Navisworks_API
 
         public ClippingSectionTool()
         {
-            a_peature = 5;
+            mAperture = 5;
             ClippingSectionTool.XAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0);
             ClippingSectionTool.YAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0);
             ClippingSectionTool.Normal = new Autodesk.Navisworks.Api.Vector3D(1.0, 0.0, 0.0);
@@ -34,9 +33,7 @@ namespace NavisDockPanePlugin.Navisworks_API
         {
             if ((x <= view.Width) && (y <= view.Height))
             {
-                int aperture = a_peature;
-                int yexp = view.Height - y;
-                PNT3D p = CloudworxBridge.mHandle.PickPoint(x, yexp, aperture, false);
+                PNT3D p = CloudworxBridge.mHandle.PickPoint(x, view.Height - y, mAperture, false);
                 if (p.IsValid())
                 {
                     // The normal comes from the shared CurrentMouseTool, not from the static
@@ -53,20 +50,17 @@ namespace NavisDockPanePlugin.Navisworks_API
                 // fall through to the default navigation.
                 return true;
             }
-            GC.KeepAlive(this);
             return true;
         }
         public virtual void OverlayRenderModel(Autodesk.Navisworks.Api.View view, Autodesk.Navisworks.Api.Graphics graphics)
         {
-            string pattern = "SECTION";
             // Every section tool draws a preview here: all their names start with "SECTION".
-            if ((CloudworxBridge.mHandle.CurrentMouseTool.ToString().StartsWith(pattern)))
+            if (CloudworxBridge.mHandle.CurrentMouseTool.ToString().StartsWith("SECTION"))
             {
                 // 0.25 extrudes the preview along the normal by a quarter of the first edge
                 // length, p0 to p1, to show which side will be cut.
                 DrawingRectangle(view, graphics, mPoint, 0.25);
             }
-            GC.KeepAlive(this);
         }
         
         public override void OverlayRender(Autodesk.Navisworks.Api.View view, Autodesk.Navisworks.Api.Graphics graphics)
@@ -81,24 +75,18 @@ namespace NavisDockPanePlugin.Navisworks_API
             if ((x <= view.Width) && (y <= view.Height))
             {
                 FocusOnView();
-                
-                string pattern = "SECTION";
 
-                if (CloudworxBridge.mHandle.CurrentMouseTool.ToString().StartsWith(pattern))
+                if (CloudworxBridge.mHandle.CurrentMouseTool.ToString().StartsWith("SECTION"))
                 {
-                    int yexp = view.Height - y;
                     // Unprojecting rather than picking lets the preview follow the cursor even
                     // over empty space. The y value is flipped for the same reason as in
                     // PickPoint.
-                    PNT3D point3D = CloudworxBridge.mHandle.UnProjectPoint(x, yexp);
-                    mPoint = point3D;
+                    mPoint = CloudworxBridge.mHandle.UnProjectPoint(x, view.Height - y);
                     view.RequestDelayedRedraw(ViewRedrawRequests.All);
                 }
                 
-                GC.KeepAlive(this);
                 return true;
             }
-            GC.KeepAlive(this);
             return true;
         }
         /// <summary>
@@ -112,24 +100,24 @@ namespace NavisDockPanePlugin.Navisworks_API
             CornerPoints cornerPoints = CustomTool.GetCornerPoints(origin);
             Point3D first = cornerPoints.p0.ToNavis3D();
             Point3D second = cornerPoints.p1.ToNavis3D();
-            double num = (first - second).Length * viewSize;
+            double depth = (first - second).Length * viewSize;
             Point3D p0 = cornerPoints.p0.ToNavis3D();
             Point2D v0 = ConvertPoints(view, cornerPoints.p0.ToNavis3D());
             // Static Normal is overwritten on every draw, so it always follows the current tool
             // and not the last SetPlan call.
-            p0 = p0 + ClippingSectionTool.Normal * num;
+            p0 = p0 + ClippingSectionTool.Normal * depth;
             Point2D w0 = ConvertPoints(view, p0);
             Point3D p1 = cornerPoints.p1.ToNavis3D();
             Point2D v1 = ConvertPoints(view, p1);
-            p1 = p1 + ClippingSectionTool.Normal * num;
+            p1 = p1 + ClippingSectionTool.Normal * depth;
             Point2D w1 = ConvertPoints(view, p1);
             Point3D p2 = cornerPoints.p2.ToNavis3D();
             Point2D v2 = ConvertPoints(view, p2);
-            p2 = p2 + ClippingSectionTool.Normal * num;
+            p2 = p2 + ClippingSectionTool.Normal * depth;
             Point2D w2 = ConvertPoints(view, p2);
             Point3D p3 = cornerPoints.p3.ToNavis3D();
             Point2D v3 = ConvertPoints(view, p3);
-            p3 = p3 + ClippingSectionTool.Normal * num;
+            p3 = p3 + ClippingSectionTool.Normal * depth;
             Point2D w3 = ConvertPoints(view, p3);
             graphics.BeginWindowContext();
             graphics.Line(v0, v1);
@@ -148,9 +136,8 @@ namespace NavisDockPanePlugin.Navisworks_API
 
         public static Point2D ConvertPoints(Autodesk.Navisworks.Api.View view, Point3D cornerPoint)
         {
-            ProjectionResult P = view.ProjectPoint(cornerPoint, false, false);
-            double v = P.Y;
-            return new Point2D(P.X, v);
+            ProjectionResult result = view.ProjectPoint(cornerPoint, false, false);
+            return new Point2D(result.X, result.Y);
         }
 
         /// <summary>
@@ -158,27 +145,23 @@ namespace NavisDockPanePlugin.Navisworks_API
         /// ZPlane selects X. Any other value keeps XSECTION. isPositive chooses between the
         /// positive and NEG tool flags.
         /// </summary>
-        public static void SetPlan(Plan p, [MarshalAs(UnmanagedType.U1)] bool isPositive)
+        public static void SetPlan(Plan p, bool isPositive)
         {
-            int v = 1;
-            if (!isPositive)
-            {
-                v = -1;
-            }
-            
+            int sign = isPositive ? 1 : -1;
+
             Zaldevel.MouseToolFlag mouseToolFlag = Zaldevel.MouseToolFlag.SECTION_X_RIGH;
             if (p == Plan.YPlane)
             {
                 ClippingSectionTool.XAxis = new Autodesk.Navisworks.Api.Vector3D(1.0, 0.0, 0.0);
                 ClippingSectionTool.YAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0);
-                ClippingSectionTool.Normal = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0) * v;
+                ClippingSectionTool.Normal = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0) * sign;
                 mouseToolFlag = (isPositive ? Zaldevel.MouseToolFlag.SECTION_Z_TOP : Zaldevel.MouseToolFlag.SECTION_Z_BOTTOM);
             }
             else if (p == Plan.XPlane)
             {
                 ClippingSectionTool.XAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0);
                 ClippingSectionTool.YAxis = new Autodesk.Navisworks.Api.Vector3D(1.0, 0.0, 0.0);
-                ClippingSectionTool.Normal = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0) * v;
+                ClippingSectionTool.Normal = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0) * sign;
                 mouseToolFlag = (isPositive ? Zaldevel.MouseToolFlag.SECTION_Y_FRONT : Zaldevel.MouseToolFlag.SECTION_Y_BACK);
             }
             else
@@ -187,7 +170,7 @@ namespace NavisDockPanePlugin.Navisworks_API
                 {
                     ClippingSectionTool.XAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0);
                     ClippingSectionTool.YAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0);
-                    ClippingSectionTool.Normal = new Autodesk.Navisworks.Api.Vector3D(1.0, 0.0, 0.0) * v;
+                    ClippingSectionTool.Normal = new Autodesk.Navisworks.Api.Vector3D(1.0, 0.0, 0.0) * sign;
                     mouseToolFlag = (isPositive ? Zaldevel.MouseToolFlag.SECTION_X_RIGH : Zaldevel.MouseToolFlag.SECTION_X_LEFT);
                 }
             }

@@ -21,7 +21,7 @@ namespace NavisDockPanePlugin.Navisworks_API
 
         public ClippingSliceTool()
         {
-            a_peature = 5;
+            mAperture = 5;
 
             ClippingSliceTool.XAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 1.0, 0.0);
             ClippingSliceTool.YAxis = new Autodesk.Navisworks.Api.Vector3D(0.0, 0.0, 1.0);
@@ -33,27 +33,18 @@ namespace NavisDockPanePlugin.Navisworks_API
         {
             if ((x <= view.Width) && (y <= view.Height))
             {
-
-                int aperture = a_peature;
-                int yexp = view.Height - y;
-                PNT3D p = CloudworxBridge.mHandle.PickPoint(x, yexp, aperture, false);
+                PNT3D p = CloudworxBridge.mHandle.PickPoint(x, view.Height - y, mAperture, false);
 
                 if (p.IsValid())
                 {
                     mPickPoints.Add(p);
-                    int count = mPickPoints.Count;
                     // Clipping happens on the second valid pick, and Reset clears the list, so it
                     // never holds more than two points.
-                    if (count >= 2)
+                    if (mPickPoints.Count >= 2)
                     {
-                        PNT3D pnt1, pnt2, normal;
-                        normal = CustomTool.GetClippingNormal();
-
                         // The order of the two points is passed through unchanged, with the first
-                        // click as pnt1.
-                        pnt2 = mPickPoints[1] ;
-                        pnt1 = mPickPoints[0];
-                        CloudworxBridge.mHandle.ApplyClipping(pnt1, pnt2, normal);
+                        // click first.
+                        CloudworxBridge.mHandle.ApplyClipping(mPickPoints[0], mPickPoints[1], CustomTool.GetClippingNormal());
                         Reset();
 
                     }
@@ -61,27 +52,22 @@ namespace NavisDockPanePlugin.Navisworks_API
                 }
                 return true;
             }
-            GC.KeepAlive(this);
             return true;
         }
         public virtual void OverlayRenderModel(Autodesk.Navisworks.Api.View view, Autodesk.Navisworks.Api.Graphics graphics)
         {
-            PNT3D point3D;
-            string pattern = "SLICE";
             // The preview is drawn only after the cursor has unprojected a valid point. Slices use
             // a viewSize of 0, so they draw flat outlines only.
-            if ((CloudworxBridge.mHandle.CurrentMouseTool.ToString().StartsWith(pattern) && mPoint.IsValid()))
+            if (CloudworxBridge.mHandle.CurrentMouseTool.ToString().StartsWith("SLICE") && mPoint.IsValid())
             {
                 ClippingSectionTool.DrawingRectangle(view, graphics, mPoint, 0.0);
                 if (mPickPoints.Count > 0)
                 {
                     // The fixed first plane is drawn next to the moving one so the user can see
                     // the slab that the second click will keep.
-                    point3D = mPickPoints[0];
-                    ClippingSectionTool.DrawingRectangle(view, graphics, point3D, 0.0);
+                    ClippingSectionTool.DrawingRectangle(view, graphics, mPickPoints[0], 0.0);
                 }
             }
-            GC.KeepAlive(this);
         }
 
         public override void OverlayRender(Autodesk.Navisworks.Api.View view, Autodesk.Navisworks.Api.Graphics graphics)
@@ -96,49 +82,34 @@ namespace NavisDockPanePlugin.Navisworks_API
             if ((x <= view.Width) && (y <= view.Height))
             {
                 FocusOnView();
-                PNT3D point3D;
-                string pattern = "SLICE";
-                    if (CloudworxBridge.mHandle.CurrentMouseTool.ToString().StartsWith(pattern))
-                    {
-                        int yexp = view.Height-y;
-                        point3D = CloudworxBridge.mHandle.UnProjectPoint(x, yexp);
-                        mPoint = point3D;
-                        view.RequestDelayedRedraw(ViewRedrawRequests.All);
-                    }
-                GC.KeepAlive(this);
+                if (CloudworxBridge.mHandle.CurrentMouseTool.ToString().StartsWith("SLICE"))
+                {
+                    mPoint = CloudworxBridge.mHandle.UnProjectPoint(x, view.Height - y);
+                    view.RequestDelayedRedraw(ViewRedrawRequests.All);
+                }
                 return true;
             }
-            GC.KeepAlive(this);
-                return true;
+            return true;
         }
         private void DrawingRectangle(View view, Graphics graphics, Point3D origin)
         {
             ClippingSliceTool.Normal = CustomTool.ClippingNormal;
             PNT3D originPoint = new PNT3D(origin.X, origin.Y, origin.Z);
             CustomTool.CornerPoints cornerPoints = CustomTool.GetCornerPoints(originPoint);
-            Point3D p = cornerPoints.p0.ToNavis3D();
-            ProjectionResult q = view.ProjectPoint(p, false, false);
-            double v2 = q.Y;
-            Point2D v3 = new Point2D(q.X, v2);
-            p = cornerPoints.p1.ToNavis3D();
-            ProjectionResult projectionResult = view.ProjectPoint(p, false, false);
-            double v4 = projectionResult.Y;
-            Point2D v5 = new Point2D(projectionResult.X, v4);
-            p = cornerPoints.p2.ToNavis3D();
-            ProjectionResult projectionResult2 = view.ProjectPoint(p, false, false);
-            double v6 = projectionResult2.Y;
-            Point2D v7 = new Point2D(projectionResult2.X, v6);
-            p = cornerPoints.p3.ToNavis3D();
-            ProjectionResult projectionResult3 = view.ProjectPoint(p, false, false);
-            double v8 = projectionResult3.Y;
-            Point2D v9 = new Point2D(projectionResult3.X, v8);
+            ProjectionResult q0 = view.ProjectPoint(cornerPoints.p0.ToNavis3D(), false, false);
+            Point2D s0 = new Point2D(q0.X, q0.Y);
+            ProjectionResult q1 = view.ProjectPoint(cornerPoints.p1.ToNavis3D(), false, false);
+            Point2D s1 = new Point2D(q1.X, q1.Y);
+            ProjectionResult q2 = view.ProjectPoint(cornerPoints.p2.ToNavis3D(), false, false);
+            Point2D s2 = new Point2D(q2.X, q2.Y);
+            ProjectionResult q3 = view.ProjectPoint(cornerPoints.p3.ToNavis3D(), false, false);
+            Point2D s3 = new Point2D(q3.X, q3.Y);
             graphics.BeginWindowContext();
-            graphics.Line(v3, v5);
-            graphics.Line(v5, v7);
-            graphics.Line(v7, v9);
-            graphics.Line(v9, v3);
+            graphics.Line(s0, s1);
+            graphics.Line(s1, s2);
+            graphics.Line(s2, s3);
+            graphics.Line(s3, s0);
             graphics.EndWindowContext();
-            GC.KeepAlive(this);
         }
         
         /// <summary>

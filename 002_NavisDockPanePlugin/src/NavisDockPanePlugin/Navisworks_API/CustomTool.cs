@@ -22,7 +22,7 @@ namespace NavisDockPanePlugin.Navisworks_API
         }
         Impl mpImpl;
         protected PNT3D mPoint;
-        protected int a_peature;
+        protected int mAperture;
         protected List<PNT3D> mPickPoints;
         protected int mMouseToolFlag;
         public static Autodesk.Navisworks.Api.Vector3D ClippingNormal
@@ -68,11 +68,11 @@ namespace NavisDockPanePlugin.Navisworks_API
         public void Initialize()
         {
             mPickPoints = new List<PNT3D>();
-            a_peature = 5;
+            mAperture = 5;
             mPoint = new PNT3D();
             InitializeToolFlag();
             Controller.Global.CurrentTool = this;
-            mpImpl.mViewHandle = (IntPtr)0L;
+            mpImpl.mViewHandle = IntPtr.Zero;
         }
 
         /// <summary>
@@ -120,7 +120,6 @@ namespace NavisDockPanePlugin.Navisworks_API
 
         
 
-        [return: MarshalAs(UnmanagedType.U1)]
         public override bool KeyDown(Autodesk.Navisworks.Api.View view, KeyModifiers modifier, ushort key, double timeOffset)
         {
             // Key code 27 is Escape. It cancels the tool and goes back to selection before the
@@ -140,7 +139,7 @@ namespace NavisDockPanePlugin.Navisworks_API
             // Select mode is restored only when the controller is not updating, or when its tool
             // flag is 0. This keeps a tool switch that is in progress from being overwritten by
             // the reset.
-            if ((!Controller.Global.Updating || Controller.Global.CurrentToolFlag == 0L))
+            if ((!Controller.Global.Updating || Controller.Global.CurrentToolFlag == 0))
             {
                 CloudworxBridge.mHandle.CurrentMouseTool = Zaldevel.MouseToolFlag.NONE;
                 CloudworxBridge.mHandle.SetSelectMode();
@@ -148,17 +147,11 @@ namespace NavisDockPanePlugin.Navisworks_API
             mPoint = new PNT3D();
             mPickPoints.Clear();
 
-            GC.KeepAlive(this);
         }
 
-        protected virtual PNT3D GetPoint(int x, int y, [MarshalAs(UnmanagedType.U1)] bool isPick)
+        protected virtual PNT3D GetPoint(int x, int y, bool isPick)
         {
-            int aperture = a_peature;
-            PNT3D result = CloudworxBridge.mHandle.PickPoint(x, y, aperture, false);
-
-
-            GC.KeepAlive(this);
-            return result;
+            return CloudworxBridge.mHandle.PickPoint(x, y, mAperture, false);
         }
 
         /// <summary>
@@ -167,25 +160,21 @@ namespace NavisDockPanePlugin.Navisworks_API
         /// </summary>
         protected void FocusOnView()
         {
-            Impl mpImpl = this.mpImpl;
             if (mpImpl != null)
             {
-                IntPtr mViewHandle = mpImpl.mViewHandle;
-                if (mViewHandle != IntPtr.Zero)
+                if (mpImpl.mViewHandle != IntPtr.Zero)
                 {
-                    SetFocus(mViewHandle);
+                    SetFocus(mpImpl.mViewHandle);
                 }
                 else
                 {
-                    this.mpImpl.RefreshViewHandle();
-                    mViewHandle = this.mpImpl.mViewHandle;
-                    if (mViewHandle != IntPtr.Zero)
+                    mpImpl.RefreshViewHandle();
+                    if (mpImpl.mViewHandle != IntPtr.Zero)
                     {
-                        SetFocus(mViewHandle);
+                        SetFocus(mpImpl.mViewHandle);
                     }
                 }
             }
-            GC.KeepAlive(this);
         }    
     }
 
