@@ -1152,7 +1152,7 @@ internal partial class Module1
 	internal unsafe static ulong* MaxRef(ulong* _Left, ulong* _Right)
 	{
 		// On equal values the left reference is returned.
-		return (*(ulong*)_Left >= *(ulong*)_Right) ? _Left : _Right;
+		return (*_Left >= *_Right) ? _Left : _Right;
 	}
 
 	internal unsafe static sbyte* ToAddress(sbyte* _Ptr)
@@ -1205,10 +1205,9 @@ internal partial class Module1
 
 	internal unsafe static sbyte* AllocateWithCapacity(std.CharAllocator* _Al, ulong* _Capacity)
 	{
-		(*(ulong*)_Capacity)++;
-		ulong count = *(ulong*)_Capacity;
-		sbyte* result = AllocateCount(_Al, count);
-		(*(ulong*)_Capacity)--;
+		(*_Capacity)++;
+		sbyte* result = AllocateCount(_Al, *_Capacity);
+		(*_Capacity)--;
 		return result;
 	}
 
@@ -1230,12 +1229,12 @@ internal partial class Module1
 	internal unsafe static ulong* MinRef(ulong* _Left, ulong* _Right)
 	{
 		// On equal values the left reference is returned, matching MaxRef.
-		return (*(ulong*)_Right >= *(ulong*)_Left) ? _Left : _Right;
+		return (*_Right >= *_Left) ? _Left : _Right;
 	}
 
 	internal unsafe static sbyte* AllocateForCount(std.CharAllocator* _Al, ulong* _Count)
 	{
-		return AllocateCount(_Al, *(ulong*)_Count);
+		return AllocateCount(_Al, *_Count);
 	}
 
 	internal unsafe static sbyte** ForwardArgument(sbyte** _Arg)
@@ -1247,14 +1246,14 @@ internal partial class Module1
 	{
 		// A count of 0 returns null without allocating; 4096 bytes and above go through the
 		// large-block path, smaller ones through plain new.
-		void* result = ((_Count != 0L) ? ((_Count >= 4096) ? AllocateLarge(_Count) : @new(_Count)) : null);
+		void* result = ((_Count != 0) ? ((_Count >= 4096) ? AllocateLarge(_Count) : @new(_Count)) : null);
 		return (sbyte*)result;
 	}
 
 	internal unsafe static void* AllocateBlock(ulong _Bytes)
 	{
 		// Zero bytes gives null, so callers must accept a null block for an empty request.
-		if (_Bytes == 0L)
+		if (_Bytes == 0)
 		{
 			return null;
 		}
