@@ -47,8 +47,6 @@ namespace Zaldevel
 			// Indexed by the ClashResultStatus value, so the size must cover the largest status
 			// value a result can hold.
 			int[] status = new int[6];
-			for (int i = 0; i < status.Length; i++)
-				status[i] = 0;
 			this.GetCount(ref status);
 			New = status[(int)ClashResultStatus.New];
 			Active = status[(int)ClashResultStatus.Active];

@@ -560,10 +560,10 @@ namespace Zaldevel
         Matrix4x4 World2Camera()
         {
             Viewpoint v = GetCurrentViewPoint(true);
-            Point3D Origin = new Point3D(v.Position.X, v.Position.Y, v.Position.Z);
+            Point3D origin = new Point3D(v.Position.X, v.Position.Y, v.Position.Z);
             Rotation3D r = v.Rotation;
-            Quaternion Rotation = new Quaternion(r.A, r.B, r.C, r.D);
-            return new Matrix4x4(Origin, Rotation);
+            Quaternion rotation = new Quaternion(r.A, r.B, r.C, r.D);
+            return new Matrix4x4(origin, rotation);
         }
 
         public void Release()
@@ -643,7 +643,7 @@ namespace Zaldevel
             return NWApplication.GetMousePosition();
         }
 
-        public PNT3D PickPoint(int x, int y, int p_aperture, bool updateToInfoFrm)
+        public PNT3D PickPoint(int x, int y, int aperture, bool updateToInfoFrm)
         {
             bool visible, pick;
             CwApi.GetPickVisible(out visible, out pick);
@@ -660,7 +660,7 @@ namespace Zaldevel
                 }
                 CYPICKPNT pickRec = new CYPICKPNT();
                 int viewportId = NWApplication.ActiveViewportId;
-                int status = CwApi.PickPoint(viewportId, x, y, p_aperture, pickRec);
+                int status = CwApi.PickPoint(viewportId, x, y, aperture, pickRec);
                 if (status == 0)
                 {
                     if (pickRec.hasPick != 0)
@@ -670,7 +670,7 @@ namespace Zaldevel
                         _SaveY = y;
                         PNT3D pnt3D = new PNT3D(mPickRec.point.x, mPickRec.point.y, mPickRec.point.z);
 
-                        /// dont tract the cloudworx internal pick call
+                        /// dont track the cloudworx internal pick call
                         if (updateToInfoFrm == false)
                             System.Diagnostics.Trace.WriteLine(string.Format("pick : x {0}, y {1} z {2}", mPickRec.point.x, mPickRec.point.y, mPickRec.point.z));
                         return pnt3D;
@@ -1281,10 +1281,10 @@ namespace Zaldevel
             // after this call. With zero points nothing is freed.
             if (numPt != 0)
             {
-                PNT3D* Vertices = (PNT3D*)pVertices.ToPointer();
+                PNT3D* vertices = (PNT3D*)pVertices.ToPointer();
                 for (int i = 0; i < numPt; i++)
                 {
-                    list.Add(new Point3D(Vertices[i].x, Vertices[i].y, Vertices[i].z));
+                    list.Add(new Point3D(vertices[i].x, vertices[i].y, vertices[i].z));
                 }
                 CwUtil.FreeMem(ref pVertices);
             }
@@ -1741,7 +1741,7 @@ namespace Zaldevel
             {   /// draw hilight points
                 // mHilightPoints is a flat x, y, z array, so 12 doubles make 4 points.
                 int numPoint = mHilightPoints.Length / 3;
-                uint[] Colors = new uint[numPoint];
+                uint[] colors = new uint[numPoint];
 
                 System.Drawing.Color c = StaticUtility.GlobalCWorxHnd.mHighLightOption.PointColor;
                 // Packs the highlight color with blue in the high bits and red in the low bits.
@@ -1751,14 +1751,14 @@ namespace Zaldevel
 
                 for (int i = 0; i < numPoint; i++)
                 {
-                    Colors[i] = color;
+                    colors[i] = color;
                 }
 
                 // The arrays are pinned so their addresses stay fixed while DrawDPoints reads
                 // them. The Length check above guarantees index 0 exists.
                 fixed (double* p = &mHilightPoints[0])
                 {
-                    fixed (uint* j = &Colors[0])
+                    fixed (uint* j = &colors[0])
                     {
                         IntPtr p1 = new IntPtr((void*)p);
                         IntPtr p2 = new IntPtr((void*)j);
@@ -1783,7 +1783,7 @@ namespace Zaldevel
                 _ChunkColors = new uint[_ChunkSize];
             }
 
-            uint* Colors = (uint*)ptrColors.ToPointer();
+            uint* colors = (uint*)ptrColors.ToPointer();
             // The source batch is copied in chunks of at most _ChunkSize points. For example, 1234
             // points go out as draws of 500, 500 and 234.
             for (int startId = 0; startId < numPoint; startId += _ChunkSize)
@@ -1797,7 +1797,7 @@ namespace Zaldevel
                 // ptrColors must hold one uint per source point, indexed like the vertices. The
                 // top byte of each color is forced to 0xFF whatever the source holds.
                 for (int i = 0; i < len; i++)
-                    _ChunkColors[i] = Colors[startId + i] | 0xFF000000;
+                    _ChunkColors[i] = colors[startId + i] | 0xFF000000;
 
 
                 // Both chunk arrays are pinned only for the draw call, so the pointers handed to

@@ -76,7 +76,6 @@ namespace Zaldevel
                 idx = Points.Count;
                 Points.Add(p);
                 mPointIndexMap.Add(key, idx);
-                idx = Points.Count - 1;
             }
             return idx;
         }

@@ -41,7 +41,6 @@ namespace Zaldevel
                 // The same sink is reused for every fragment, so this fragment's matrix must be
                 // copied in before its primitives are generated.
                 parray.CopyTo(mDumpTriangle.TransformMatrix, 0);
-                int count = mDumpTriangle.Points.Count;
                 //  钢筋体元没有面，私有几何体单元是NwGeomUnitTess类型的，可以直接生成基本数据，avelement类型的需要用GenerateSimplePrimitives来生成基本数据
                 fragment.GenerateSimplePrimitives(ApiInterop.nwEVertexProperty.eNORMAL, mDumpTriangle);
 
@@ -173,22 +172,22 @@ namespace Zaldevel
             double[] transformMatrix = new double[16];
             parray.CopyTo(transformMatrix, 0);
 
-            Geometry mGeometry = new Geometry();
-            mGeometry.TransformMatrix = transformMatrix;
+            Geometry geometry = new Geometry();
+            geometry.TransformMatrix = transformMatrix;
             // Rotated fragments get their box from the fragment's local box. Other fragments
-            // generate their triangles into mGeometry.
+            // generate their triangles into geometry.
             if (localToWorldMatrix.IsRotation)
             {
-                mGeometry.GetMinimumBoxFromFragmentWithRotate(fragment.GetLocalBox());
-                return mGeometry;
+                geometry.GetMinimumBoxFromFragmentWithRotate(fragment.GetLocalBox());
+                return geometry;
             }
             else
             {
                 // 钢筋体元没有面，私有几何体单元是NwGeomUnitTess类型的，可以直接生成基本数据，avelement类型的需要用GenerateSimplePrimitives来生成基本数据
-                fragment.GenerateSimplePrimitives(ApiInterop.nwEVertexProperty.eNORMAL, mGeometry);
+                fragment.GenerateSimplePrimitives(ApiInterop.nwEVertexProperty.eNORMAL, geometry);
             }
 
-            return mGeometry;
+            return geometry;
         }
     }
 

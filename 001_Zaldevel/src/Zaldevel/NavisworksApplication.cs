@@ -384,7 +384,7 @@ namespace Zaldevel
             mBufferChangedItem.Clear();
         }
 
-        public Autodesk.Navisworks.Api.Interop.ComApi.InwOpState10 getCOM()
+        public Autodesk.Navisworks.Api.Interop.ComApi.InwOpState10 GetCOM()
         {
             Autodesk.Navisworks.Api.Interop.ComApi.InwOpState10 state = Autodesk.Navisworks.Api.ComApi.ComApiBridge.State;
             return state;
@@ -479,9 +479,9 @@ namespace Zaldevel
             }
         }
 
-        private bool IsCloudWorxFile(string FileName) // Cloud 인지 검색기준
+        private bool IsCloudWorxFile(string fileName) // Cloud 인지 검색기준
         {
-            return FileName.EndsWith(StaticUtility.Extension, StringComparison.CurrentCultureIgnoreCase);
+            return fileName.EndsWith(StaticUtility.Extension, StringComparison.CurrentCultureIgnoreCase);
         }
 
         private int FindPointCloud()
@@ -545,24 +545,24 @@ namespace Zaldevel
         {
             // Reads 3 × numPoint doubles laid out as x, y, z, from point startId on. fPoints must
             // hold at least 3 × numPoint entries.
-            double* Points = (double*)ptrPoints.ToPointer() + 3 * startId;
+            double* points = (double*)ptrPoints.ToPointer() + 3 * startId;
 
             for (int i = 0; i < numPoint; i++)
             {
                 // The offset is subtracted even when _HasOffset is false; after ResetTransform the
                 // offset is zero in that case, so only the float rounding remains.
-                fPoints[3 * i] = (float)(*Points++ - _CurrentOffset.X); // x
-                fPoints[3 * i + 1] = (float)(*Points++ - _CurrentOffset.Y); // y
-                fPoints[3 * i + 2] = (float)(*Points++ - _CurrentOffset.Z); // z
+                fPoints[3 * i] = (float)(*points++ - _CurrentOffset.X); // x
+                fPoints[3 * i + 1] = (float)(*points++ - _CurrentOffset.Y); // y
+                fPoints[3 * i + 2] = (float)(*points++ - _CurrentOffset.Z); // z
             }
         }
-        public void ApplyTransform(ref PNT3D Point)
+        public void ApplyTransform(ref PNT3D point)
         {
             if (_HasOffset)
             {
-                Point.x -= _CurrentOffset.X;
-                Point.y -= _CurrentOffset.Y;
-                Point.z -= _CurrentOffset.Z;
+                point.x -= _CurrentOffset.X;
+                point.y -= _CurrentOffset.Y;
+                point.z -= _CurrentOffset.Z;
             }
         }
         void WriteLog(String name, Transform3D tr)

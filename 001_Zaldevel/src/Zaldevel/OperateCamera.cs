@@ -311,9 +311,9 @@ namespace Zaldevel
                 rotDir = rotDir.UnitVector();
                 // Rounding can push the dot product past 1, so it is capped before Acos.
                 var angle = Math.Acos(Math.Min(1.0, rotDir.Dot(fromVec.UnitVector())));
-                var dragQuater = new Quaternion(rotAxis, angle);
+                var dragRotation = new Quaternion(rotAxis, angle);
                 var curRotation = CameraRotation;
-                CameraRotation = curRotation * dragQuater;
+                CameraRotation = curRotation * dragRotation;
             }
         }
 
@@ -367,11 +367,11 @@ namespace Zaldevel
                 var rotDir = toVec;
                 rotDir = rotDir.UnitVector();
                 var angle = Math.Acos(Math.Min(1.0, rotDir.Dot(fromVec.UnitVector())));
-                var dragQuater = new Quaternion(rotAxis, angle);
+                var dragRotation = new Quaternion(rotAxis, angle);
                 var curRotation = CameraRotation;
                 var target = Target;
                 var fc = _FocalLength;
-                CameraRotation = curRotation * dragQuater;
+                CameraRotation = curRotation * dragRotation;
                 Origin = target - fc * ViewDir;
             }
         }

@@ -113,13 +113,13 @@ namespace Zaldevel
                     for (int n = 0; n < listPt.Count; ++n)
                     {
                         Point3D[] pt = listPt[n];
-                        Point3DList rect = new Point3DList();
+                        Point3DList polyline = new Point3DList();
                         for (int i = 0; i < pt.Length; i++)
                         {
                             Autodesk.Navisworks.Api.Point3D p = new Autodesk.Navisworks.Api.Point3D(pt[i].X, pt[i].Y, pt[i].Z);
-                            rect.Add(p);
+                            polyline.Add(p);
                         }
-                        graphics.Polyline3D(rect);
+                        graphics.Polyline3D(polyline);
                     }
                 }
             }
