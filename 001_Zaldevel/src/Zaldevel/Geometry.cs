@@ -111,9 +111,9 @@ namespace Zaldevel
             // Cached: triangles delivered after the first call do not change the box.
             if (minBox != null) return minBox;
             Point3D[] localBox = new Point3D[8];
-            if (Points.Count() != 0)
+            if (Points.Length != 0)
             {
-                IntPtr boxPointer = MinimumBox.GetMinimumBoxFromPoints(Points.Count() / 3, Points, 4);
+                IntPtr boxPointer = MinimumBox.GetMinimumBoxFromPoints(Points.Length / 3, Points, 4);
 
                 // 24 doubles are eight corners of three coordinates.
                 double[] box = new double[24];

@@ -122,9 +122,8 @@ namespace NavisDockPanePlugin.Navisworks_API
 
         public override bool KeyDown(Autodesk.Navisworks.Api.View view, KeyModifiers modifier, ushort key, double timeOffset)
         {
-            // Key code 27 is Escape. It cancels the tool and goes back to selection before the
-            // base handler runs.
-            if (key == 27)
+            // Escape cancels the tool and goes back to selection before the base handler runs.
+            if (key == (ushort)System.Windows.Forms.Keys.Escape)
             {
                 CloudworxBridge.mHandle.CurrentMouseTool = Zaldevel.MouseToolFlag.NONE;
                 CloudworxBridge.mHandle.SetSelectMode();
