@@ -96,14 +96,10 @@ namespace NavisDockPanePlugin.Navisworks_API
             ClippingSliceTool.Normal = CustomTool.ClippingNormal;
             PNT3D originPoint = new PNT3D(origin.X, origin.Y, origin.Z);
             CustomTool.CornerPoints cornerPoints = CustomTool.GetCornerPoints(originPoint);
-            ProjectionResult q0 = view.ProjectPoint(cornerPoints.p0.ToNavis3D(), false, false);
-            Point2D s0 = new Point2D(q0.X, q0.Y);
-            ProjectionResult q1 = view.ProjectPoint(cornerPoints.p1.ToNavis3D(), false, false);
-            Point2D s1 = new Point2D(q1.X, q1.Y);
-            ProjectionResult q2 = view.ProjectPoint(cornerPoints.p2.ToNavis3D(), false, false);
-            Point2D s2 = new Point2D(q2.X, q2.Y);
-            ProjectionResult q3 = view.ProjectPoint(cornerPoints.p3.ToNavis3D(), false, false);
-            Point2D s3 = new Point2D(q3.X, q3.Y);
+            Point2D s0 = ClippingSectionTool.ConvertPoints(view, cornerPoints.p0.ToNavis3D());
+            Point2D s1 = ClippingSectionTool.ConvertPoints(view, cornerPoints.p1.ToNavis3D());
+            Point2D s2 = ClippingSectionTool.ConvertPoints(view, cornerPoints.p2.ToNavis3D());
+            Point2D s3 = ClippingSectionTool.ConvertPoints(view, cornerPoints.p3.ToNavis3D());
             graphics.BeginWindowContext();
             graphics.Line(s0, s1);
             graphics.Line(s1, s2);
