@@ -73,7 +73,8 @@ namespace Autodesk.Navisworks.Api
 
         /// <summary>
         /// Pixel position (from the top-left corner) and depth of a world point in a view of the
-        /// given size; false when it lies behind the eye.
+        /// given size; false when it lies behind the eye, whose perspective projection goes
+        /// through the eye.
         /// </summary>
         public bool Project(Point3D p, int width, int height, out double sx, out double sy, out double depth)
         {
@@ -84,7 +85,6 @@ namespace Autodesk.Navisworks.Api
             if (Projection == ViewpointProjection.Perspective)
             {
                 double f = 1 / Math.Tan(HeightField / 2);
-                if (depth <= 1e-9) { sx = sy = 0; return false; }
                 nx = f / aspect * c.X / depth;
                 ny = f * c.Y / depth;
             }
@@ -96,7 +96,7 @@ namespace Autodesk.Navisworks.Api
             }
             sx = (nx + 1) / 2 * width;
             sy = (1 - ny) / 2 * height;
-            return true;
+            return Projection != ViewpointProjection.Perspective || depth > 1e-9;
         }
     }
 
@@ -109,11 +109,14 @@ namespace Autodesk.Navisworks.Api
         public bool IsInteractive => false;
         public Document Document => Application.MainDocument;
 
-        public ProjectionResult ProjectPoint(Point3D point, bool clip, bool pixelCenter)
+        /// <summary>
+        /// The stand-in has no section planes, so sectionClip clips nothing; frustumClip drops a
+        /// point behind the eye or outside the window.
+        /// </summary>
+        public ProjectionResult ProjectPoint(Point3D point, bool sectionClip, bool frustumClip)
         {
-            if (!Document.CurrentViewpoint.Value.Project(point, Width, Height, out double x, out double y, out double depth))
-                return null;
-            if (clip && (x < 0 || y < 0 || x > Width || y > Height)) return null;
+            bool inFront = Document.CurrentViewpoint.Value.Project(point, Width, Height, out double x, out double y, out double depth);
+            if (frustumClip && (!inFront || x < 0 || y < 0 || x > Width || y > Height)) return null;
             return new ProjectionResult(x, y, depth);
         }
 
@@ -142,8 +145,10 @@ namespace Autodesk.Navisworks.Api
 
         System.Drawing.PointF? Screen(Point3D p)
         {
-            ProjectionResult r = mView.ProjectPoint(p, false, false);
-            return r == null ? (System.Drawing.PointF?)null : new System.Drawing.PointF((float)r.X, (float)r.Y);
+            // no world primitive is drawn through a point behind the eye
+            if (!mView.Document.CurrentViewpoint.Value.Project(p, mView.Width, mView.Height, out double x, out double y, out double depth))
+                return null;
+            return new System.Drawing.PointF((float)x, (float)y);
         }
 
         static System.Drawing.PointF Screen(Point2D p) => new System.Drawing.PointF((float)p.X, (float)p.Y);

@@ -67,6 +67,15 @@ namespace Zaldevel.Tests
             // x below 5.5 is hidden: the floor columns from 5.5 on and the wall stay
             Assert.Equal(10 * 21 + 147, Host.Drawn().Count);
             h.ResetClipping();
+            // from the scanner's eye the preview square around the origin lies behind it
+            Run("TruSpaceOpen");
+            Click(3, 3);
+            Run("SectionXLeft");
+            using (var bitmap = new System.Drawing.Bitmap(640, 480))
+            using (var gdi = System.Drawing.Graphics.FromImage(bitmap))
+                Host.View.Render(gdi);
+            Assert.Equal(8, Host.View.LastOverlay["line2d"]);
+            Run("TruSpaceClose");
         }
 
         [Fact]
