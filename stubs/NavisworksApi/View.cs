@@ -73,8 +73,8 @@ namespace Autodesk.Navisworks.Api
 
         /// <summary>
         /// Pixel position (from the top-left corner) and depth of a world point in a view of the
-        /// given size; false when it lies behind the eye, whose perspective projection goes
-        /// through the eye.
+        /// given size; false when a perspective view has it behind the eye, where the position is
+        /// its projection through the eye.
         /// </summary>
         public bool Project(Point3D p, int width, int height, out double sx, out double sy, out double depth)
         {
